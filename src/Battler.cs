@@ -271,7 +271,7 @@ public class Battler : Actor, IDamageable, IRecoveryable
         _command = command;
         // Only a battler that has no command yet is moved to execution. A battler already
         // executing keeps its state.
-        if (CommandState == CommandStates.None)
+        if (CommandState == CommandStates.Accept)
         {
             CommandState = CommandStates.Esecution;
         }

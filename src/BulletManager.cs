@@ -84,7 +84,7 @@ public class BulletManager : MonoBehaviour
     public void FrontShot(int id, GameAction action)
     {
         Vector3Int pos = action.Subject.GridPosition;
-        FrontShot(id, action.Subject, pos, action.EffectDirect);
+        FrontShot(id, (Battler)action.Subject, pos, action.EffectDirect);
     }
 
     /// <summary>
@@ -122,7 +122,7 @@ public class BulletManager : MonoBehaviour
     public List<Actor> TestFrontShot(int id, GameAction action)
     {
         Vector3Int pos = action.Subject.GridPosition;
-        return TestFrontShot(id, action.Subject, pos, action.EffectDirect);
+        return TestFrontShot(id, (Battler)action.Subject, pos, action.EffectDirect);
     }
 
     /// <summary>
@@ -139,7 +139,7 @@ public class BulletManager : MonoBehaviour
 
         foreach (Direct direct in directs)
         {
-            FrontShot(id, action.Subject, pos, direct);
+            FrontShot(id, (Battler)action.Subject, pos, direct);
         }
     }
 

@@ -270,7 +270,7 @@ public class EnemyManager : MonoBehaviour
         foreach (Battler enemy in _enemyList)
         {
             // Only living enemies waiting in the Select state choose a command.
-            if (!enemy.IsDeathState() && enemy.CommandState == CommandState.Select)
+            if (!enemy.IsDeathState() && enemy.CommandState == Actor.CommandStates.Accept)
             {
                 enemy.AutoCommandSelect();
             }

@@ -1762,7 +1762,7 @@ public class GameMain : GameLoop
                     continue;
                 
                 SoundManager.Instance.PlaySE("アイテム獲得2");
-                yield return StartCoroutine(target.BlinkCorutine());
+                yield return StartCoroutine(target.BlinkCorutine(3, 0.2f));
 
                 // 消滅処理
                 target.IsVisible = false;
@@ -1781,13 +1781,13 @@ public class GameMain : GameLoop
                     id = UnityEngine.Random.Range(0, 
                         mapSearcher.TargetArea.Count);
                     targetPos = mapSearcher.TargetArea[id];
-                } while (!target.Place(targetPos));
+                } while (!target.Place((Vector3Int)targetPos));
 
                 yield return new WaitForSecondsRealtime(0.2f);
                 
                 // 出現処理
                 target.IsVisible = true;
-                yield return StartCoroutine(target.BlinkCorutine());
+                yield return StartCoroutine(target.BlinkCorutine(3, 0.2f));
             }
         }
         

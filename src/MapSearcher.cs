@@ -326,7 +326,7 @@ public class MapSearcher
         List<Vector2Int> resize = new List<Vector2Int>(_targetArea);
         foreach (Vector2Int key in _targetArea)
         {
-            if (CheckPlacePass(key, sortingOrder) == false)
+            if (CheckPlacePass((Vector3Int)key, sortingOrder) == false)
             {
                 // Removal goes through a copy so the list being iterated is not changed. FindIndex
                 // removes the first match; the list holds no duplicates because MakeAreaAround
@@ -346,7 +346,7 @@ public class MapSearcher
         List<Vector2Int> resize = new List<Vector2Int>(_targetArea);
         foreach (Vector2Int key in _targetArea)
         {
-            if (actor.CheckPlacePass(key, 0) == false)
+            if (actor.CheckPlacePass((Vector3Int)key, 0) == false)
             {
                 int del = resize.FindIndex(x => x == key);
                 resize.RemoveAt(del);
@@ -362,7 +362,7 @@ public class MapSearcher
         List<Vector2Int> resize = new List<Vector2Int>(_targetArea);
         foreach (Vector2Int key in _targetArea)
         {
-            if (CheckPlacePass(key) == false)
+            if (CheckPlacePass((Vector3Int)key) == false)
             {
                 int del = resize.FindIndex(x => x == key);
                 resize.RemoveAt(del);

@@ -124,9 +124,9 @@ public class Player : MonoBehaviour
     }
 
     // プレイキャラクターのインスタンス
-    public Battler Unit
+    public PlayCharacter Unit
     {
-        get { return unit; }
+        get { return (PlayCharacter)unit; }
     }
     // 視界情報
     public PlayerVisibility Visibility

@@ -129,7 +129,7 @@ namespace Game.Data {
         /// Stores the sprite facing and the active flag along with the grid cell.
         /// </summary>
         public ActorSaveData(Actor actor) {
-            gridPosition = actor.GridPosition;
+            gridPosition = (Vector2Int)actor.GridPosition;
             direct = actor.SpriteDirect;
             isActive = actor.IsActive();
         }

@@ -1,0 +1,36 @@
+// The text screen: what the player would see, printed after each command (see README).
+using System.IO;
+using System.Text;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Host
+{
+    public static class Screen
+    {
+        /// <summary>Prints the scene, every visible text with where it is, the selected object and, in the dungeon, the map.</summary>
+        public static void Print(TextWriter output)
+        {
+            output.WriteLine($"=== {UnityPlayer.SceneName} ===");
+            string map = MapView.Draw();
+            if (map != null) output.Write(map);
+            foreach (GameObject obj in UnityPlayer.SceneObjects)
+            {
+                TMP_Text tmp = obj.GetComponent<TMP_Text>();
+                if (tmp == null || !obj.activeInHierarchy || !tmp.enabled || string.IsNullOrWhiteSpace(tmp.text)) continue;
+                output.WriteLine($"[{PathOf(obj.transform)}] {tmp.text.Replace("\n", " / ")}");
+            }
+            GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
+            output.WriteLine($"selected: {(selected != null ? PathOf(selected.transform) : "-")}");
+        }
+
+        /// <summary>The object's path from its root, e.g. "Canvas/Panel/Status01/TextHP".</summary>
+        public static string PathOf(Transform t)
+        {
+            StringBuilder path = new StringBuilder(t.name);
+            for (Transform p = t.parent; p != null; p = p.parent) path.Insert(0, p.name + "/");
+            return path.ToString();
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// ダメージを受けられるもの（Battler）
+/// </summary>
+public interface IDamageable
+{
+    void Damage(int value);
+}

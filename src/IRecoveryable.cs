@@ -1,0 +1,7 @@
+/// <summary>
+/// 回復できるもの（Battler）
+/// </summary>
+public interface IRecoveryable
+{
+    void Recovery(int value);
+}

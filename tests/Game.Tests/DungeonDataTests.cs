@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using Game.Data;
+using UnityEngine;
+using Xunit;
+
+public class DungeonDataTests
+{
+    [Theory]
+    [InlineData(0, 1)]   // below the first entry
+    [InlineData(1, 1)]
+    [InlineData(4, 1)]
+    [InlineData(5, 5)]   // inside a range
+    [InlineData(7, 5)]
+    [InlineData(10, 10)]
+    [InlineData(12, 10)] // past the last
+    public void GetFloorPicksTheEntryWhoseRangeHoldsTheFloor(int floorNum, int expectedNumber)
+    {
+        var data = ScriptableObject.CreateInstance<DungeonData>();
+        data.Floors = new List<DungeonFloorParameter>
+        {
+            new DungeonFloorParameter { Number = 1 },
+            new DungeonFloorParameter { Number = 5 },
+            new DungeonFloorParameter { Number = 10 },
+        };
+
+        Assert.Equal(expectedNumber, data.GetFloor(floorNum).Number);
+    }
+}
