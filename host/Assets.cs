@@ -7,6 +7,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.Tilemaps;
@@ -159,7 +160,9 @@ namespace Host
             }
             if (IsNested(type))
             {
-                object value = Activator.CreateInstance(type, true);
+                // Like Unity, a class without a parameterless constructor is made without calling one.
+                object value = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                    ? Activator.CreateInstance(type, true) : RuntimeHelpers.GetUninitializedObject(type);
                 Populate(value, (JObject)token, typeof(object));
                 return value;
             }

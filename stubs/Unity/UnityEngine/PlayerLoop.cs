@@ -604,6 +604,7 @@ namespace UnityEngine
             s_QuitRequested = false;
             s_HasQuit = false;
             Input.Clear();
+            InputSystem.LowLevel.InputFeed.Clear();
             s_Errors.Clear();
         }
     }
