@@ -45,6 +45,13 @@ namespace Host
             }
         }
 
+        /// <summary>Forgets every loaded asset, for a fresh world (UnityPlayer.Reset drops the prefabs they name).</summary>
+        public static void Clear()
+        {
+            s_Loaded.Clear();
+            Prefabs.Clear();
+        }
+
         /// <summary>The data asset assets/name.json.</summary>
         public static T Load<T>(string name) where T : ScriptableObject
         {

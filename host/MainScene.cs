@@ -20,15 +20,12 @@ namespace Host
             foreach (string name in new[] { "EffectDefeat", "EffectSummon", "EffectLastBossDefeat", "EffectFire", "EffectIce", "EffectInk", "EffectDarkLight", "EffectPray", "EffectThunder" })
                 Assets.Prefabs[name] = Animated(name, 0.5f);
             EffectData effectData = Assets.Load<EffectData>("EffectData");
-            // A reset world (the tests) has dropped the prefabs the loaded asset was first given: it gets this build's.
-            foreach (EffectParameter effect in effectData.SystemEffects.Concat(effectData.BattleEffects))
-                effect.AnimationPrefab = Assets.Prefabs[effect.AnimationPrefab.name];
 
             GameMain game = Host.Build.Obj("GameMain", null).AddComponent<GameMain>();
             game.CameraManager = cameraManager;
-            game.OpeningRollPrefab = Screen("OpeningRoll", "ぺこらの大冒険 Mini");
-            game.LastFloorEventPrefab = Screen("LastFloorEvent", "51F");
-            game.ClearPrefab = Screen("Clear", "GAME CLEAR");
+            game.OpeningRollPrefab = FullScreen("OpeningRoll", "ぺこらの大冒険 Mini");
+            game.LastFloorEventPrefab = FullScreen("LastFloorEvent", "51F");
+            game.ClearPrefab = FullScreen("Clear", "GAME CLEAR");
             GameObject result = UnityPlayer.CreatePrefab("Result", typeof(RectTransform), typeof(ResultPanel));
             Host.Build.Text("ScoreText", result.transform);
             Host.Build.Text("ResultText", result.transform);
@@ -55,7 +52,9 @@ namespace Host
             autoTilemap.wallTile = game.DungeonData.GetFloor(1).WallTile;
             autoTilemap.groundTile = game.DungeonData.GetFloor(1).GroundTile;
 
-            GameObject itemPopUp = Animated("ItemPopUp", 1.2f, typeof(SpriteRenderer));
+            // The box's pop-up ends as the battle log's clip does, with RootAnimation.Destroy.
+            GameObject itemPopUp = Animated("ItemPopUp", 1.2f, typeof(SpriteRenderer), typeof(RootAnimation), typeof(LogClip));
+            itemPopUp.GetComponent<LogClip>().length = 1.2f;
             GameObjectManager objects = Host.Build.Obj("GameObjectManager", null).AddComponent<GameObjectManager>();
             Stairs stairs = Piece<Stairs>(Stairs.DefaultSortingOrder).GetComponent<Stairs>();
             stairs.DescendingCircleSprite = new Sprite("MagicCircle");
@@ -143,7 +142,7 @@ namespace Host
         }
 
         /// <summary>A full-screen UI prefab (opening roll, last-floor event, clear) with its caption.</summary>
-        static GameObject Screen(string name, string caption)
+        static GameObject FullScreen(string name, string caption)
         {
             GameObject prefab = UnityPlayer.CreatePrefab(name, typeof(RectTransform));
             Host.Build.Text("Text", prefab.transform, caption);

@@ -33,6 +33,7 @@ namespace Host
         public static void Boot(string firstScene)
         {
             InputSystem.actions = new InputSystem_Actions().asset;
+            Assets.Clear();
             Scenes.Register();
             UnityPlayer.Start(firstScene);
         }

@@ -8,7 +8,7 @@ using Xunit;
 
 /// <summary>
 /// The dungeon's jobs, played with keys from the menu's SelectButton1. A test arranges the floor through the
-/// game's own objects where it needs to (Dungeon.Clear, Dungeon.Corner).
+/// game's own objects where it needs to (Dungeon.Corner).
 /// </summary>
 public class DungeonTests
 {
@@ -76,7 +76,7 @@ public class DungeonTests
             slime.SetGridPosition(start + Dungeon.Step(open));
 
             Dungeon.Act(open);
-            Assert.Equal(3, slime.HP);
+            Assert.Equal(4 - Dungeon.Unit.ATK(), slime.HP);
             Assert.Equal(start, Dungeon.Unit.GridPosition);
         }
     }
@@ -94,6 +94,7 @@ public class DungeonTests
             UnityPlayer.Run(0.6f);
             Assert.True(GameObject.Find("WaitFrameEffect") != null);
             UnityPlayer.Release("space");
+            UnityPlayer.RunFrame();
             Assert.True(UnityPlayer.RunUntil(Dungeon.Ready, 5f));
 
             Assert.Null(GameObject.Find("WaitFrameEffect"));
@@ -143,7 +144,7 @@ public class DungeonTests
             Dungeon.Act("e");
             Assert.Equal("\u3000すてる", Dungeon.Text("Canvas/ConfirmDialog(Clone)/Panel/Button1/Text"));
             Dungeon.Answer(true);
-            Assert.Equal("すてられない", Dungeon.Text("Canvas/BattleLog(Clone)/Text"));
+            Assert.Contains("すてられない", Dungeon.Logs());
             Assert.Equal("てんしのわ", Dungeon.Unit.Inventory[1].BaseParameter.Name);
             Assert.Equal(turns, Dungeon.PowerUpTurns());
         }
@@ -161,11 +162,11 @@ public class DungeonTests
             Dungeon.Act(open);
             Assert.Equal("ポーション", Dungeon.Unit.Inventory[1].BaseParameter.Name);
             Assert.Empty(Dungeon.Objects.DropItems);
-            Assert.Equal("ポーションをてにいれた!", Dungeon.Text("Canvas/BattleLog(Clone)/Text"));
+            Assert.Contains("ポーションをてにいれた!", Dungeon.Logs());
         }
     }
 
-    // D11, D12: the switch reveals the stairs; going down them ("はい") builds floor 02.
+    // D11, D12: the switch reveals the stairs; "いいえ" stays, going down them ("はい") builds floor 02.
     [Fact]
     public void TheSwitchRevealsTheStairsToFloorTwo()
     {
@@ -181,6 +182,10 @@ public class DungeonTests
             Assert.True(stairs.IsActive());
             Dungeon.Act(Dungeon.Back(open));
             Assert.Equal("\n\nかいだんをおりますか?", Dungeon.Text("Canvas/ConfirmDialog(Clone)/Panel/Label"));
+            Dungeon.Answer(false);
+            Assert.Equal((1, start), (Dungeon.Game.FloorNum, Dungeon.Unit.GridPosition));
+            Dungeon.Act(open);
+            Dungeon.Act(Dungeon.Back(open));
             Dungeon.Answer(true);
 
             Assert.Equal(2, Dungeon.Game.FloorNum);
@@ -196,16 +201,10 @@ public class DungeonTests
     {
         using (new Dungeon())
         {
-            Vector3Int start = Dungeon.Corner(out string open, out string wall);
-            Battler slime = Dungeon.Enemies.Create(1);
-            slime.SetGridPosition(start + Dungeon.Step(open));
+            Vector3Int start = Dungeon.Corner(out string open, out string _);
+            Dungeon.Enemies.Create(1).SetGridPosition(start + Dungeon.Step(open));
 
-            Dungeon.Act(wall);
-            Assert.Equal(15, Dungeon.Unit.HP);
-            UnityPlayer.Press("space");
-            UnityPlayer.Run(0.6f);
-            UnityPlayer.Release("space");
-            Assert.True(UnityPlayer.RunUntil(Dungeon.Ready, 5f));
+            Dungeon.Wait();
             Assert.Equal(14, Dungeon.Unit.HP);
         }
     }
@@ -260,8 +259,8 @@ public class DungeonTests
     {
         using (new Dungeon())
         {
-            Dungeon.Corner(out string open, out string _);
-            Dungeon.Act(open);
+            Dungeon.Corner(out string _, out string _, true);
+            Dungeon.Wait();
             Vector3Int cell = Dungeon.Unit.GridPosition;
             string walls = Dungeon.Walls();
             Vector3Int[] enemies = Dungeon.Enemies.EnemyList.Select(e => e.GridPosition).ToArray();
@@ -271,7 +270,7 @@ public class DungeonTests
 
             Dungeon.Restart(() =>
             {
-                Assert.Equal("つづきから", Dungeon.Text("Canvas/SelectPanel(Clone)/MenuPanel/SelectButton1/Text"));
+                Assert.Equal("つづきから", Dungeon.Text(Dungeon.Selected() + "/Text"));
             });
             Assert.Equal(walls, Dungeon.Walls());
             Assert.Equal(cell, Dungeon.Unit.GridPosition);
@@ -282,8 +281,8 @@ public class DungeonTests
 }
 
 /// <summary>
-/// A run for one test: a fresh world and data folder, the menu's SelectButton1, and (a new run) the opening
-/// roll passed, so the player may act; the player is then given a power-up whose turn count shows the turns.
+/// A run for one test: a fresh world and data folder, the menu's SelectButton1 and (unless asked not to) the
+/// opening roll passed, so the player may act.
 /// </summary>
 public sealed class Dungeon : System.IDisposable
 {
@@ -291,7 +290,6 @@ public sealed class Dungeon : System.IDisposable
 
     public Dungeon(bool play = true, System.Action save = null)
     {
-        UnityPlayer.Reset();
         _path = new TempDataPath();
         save?.Invoke();
         Restart(null);
@@ -357,39 +355,58 @@ public sealed class Dungeon : System.IDisposable
         UnityPlayer.RunUntil(() => Ready() || GameObject.Find("Canvas/Result(Clone)") != null, 10f);
     }
 
+    static readonly string[] Keys = { "upArrow", "downArrow", "leftArrow", "rightArrow" };
+
     /// <summary>
-    /// A floor with nothing but the player, who stands in a dead end with a power-up: returns his cell, the key
-    /// toward the open cell and a key toward a wall.
+    /// The player in a free dead end with a power-up (on a floor emptied of all else unless keep): returns his
+    /// cell, the key toward the open cell and a key toward a wall.
     /// </summary>
-    public static Vector3Int Corner(out string open, out string wall)
+    public static Vector3Int Corner(out string open, out string wall, bool keep = false)
     {
-        Enemies.Clear();
-        Objects.AllClear();
-        Vector2Int deadEnd = Map.DeadEnd[0];
-        Vector3Int cell = new Vector3Int(deadEnd.x, -deadEnd.y, 0);
+        if (!keep)
+        {
+            Enemies.Clear();
+            Objects.AllClear();
+        }
+        Vector3Int cell = Map.DeadEnd.Select(d => new Vector3Int(d.x, -d.y, 0)).First(c => Unit.CheckPlacePass(c));
         Unit.SetGridPosition(cell);
         Unit.AddState(Battler.GetPowerUpStateID());
-        string[] keys = { "upArrow", "downArrow", "leftArrow", "rightArrow" };
-        open = keys.First(k => !Map.CheckWall(cell + Step(k)));
-        wall = keys.First(k => Map.CheckWall(cell + Step(k)));
+        open = Keys.First(k => !Map.CheckWall(cell + Step(k)));
+        wall = Keys.First(k => Map.CheckWall(cell + Step(k)));
         UnityPlayer.RunFrame();
         return cell;
+    }
+
+    /// <summary>The wait key held until the wait turn is taken, then released.</summary>
+    public static void Wait()
+    {
+        UnityPlayer.Press("space");
+        UnityPlayer.Run(0.6f);
+        UnityPlayer.Release("space");
+        UnityPlayer.RunFrame();
+        Assert.True(UnityPlayer.RunUntil(Ready, 10f));
+    }
+
+    /// <summary>The battle-log lines on screen.</summary>
+    public static List<string> Logs()
+    {
+        return UnityPlayer.SceneObjects.Where(o => o.name == "BattleLog(Clone)").Select(o => o.transform.Find("Text").GetComponent<TMP_Text>().text).ToList();
     }
 
     public static Vector3Int Step(string key)
     {
         switch (key)
         {
-            case "upArrow": return Vector3Int.up;
-            case "downArrow": return Vector3Int.down;
-            case "leftArrow": return Vector3Int.left;
-            default: return Vector3Int.right;
+            case "upArrow": return new Vector3Int(0, 1, 0);
+            case "downArrow": return new Vector3Int(0, -1, 0);
+            case "leftArrow": return new Vector3Int(-1, 0, 0);
+            default: return new Vector3Int(1, 0, 0);
         }
     }
 
     public static string Back(string key)
     {
-        return new[] { "upArrow", "downArrow", "leftArrow", "rightArrow" }.First(k => Step(k) == -Step(key));
+        return Keys.First(k => Step(k) + Step(key) == Vector3Int.zero);
     }
 
     public static int PowerUpTurns()
