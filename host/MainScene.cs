@@ -1,10 +1,8 @@
 // The scene "MainScene" (the dungeon), built in code as the scene file would hold it, with the prefabs
 // its scripts instantiate.
-using System.Collections.Generic;
 using System.Linq;
 using Game.Data;
 using UnityEngine;
-using UnityEngine.Tilemaps;
 using UnityEngine.UI;
 
 namespace Host
@@ -41,16 +39,7 @@ namespace Host
 
             StatusPanel();
 
-            GameObject grid = Host.Build.Obj("Grid", null, typeof(Grid), typeof(AutoTilemap));
-            grid.GetComponent<Grid>().cellSize = new Vector3(16f, 16f, 0f);
-            AutoTilemap autoTilemap = grid.GetComponent<AutoTilemap>();
-            autoTilemap.tilemaps = new List<Tilemap>
-            {
-                Host.Build.Obj("Wall", grid.transform, typeof(Tilemap)).GetComponent<Tilemap>(),
-                Host.Build.Obj("Ground", grid.transform, typeof(Tilemap)).GetComponent<Tilemap>(),
-            };
-            autoTilemap.wallTile = game.DungeonData.GetFloor(1).WallTile;
-            autoTilemap.groundTile = game.DungeonData.GetFloor(1).GroundTile;
+            AutoTilemap autoTilemap = Host.Build.Grid(game.DungeonData.GetFloor(1).WallTile, game.DungeonData.GetFloor(1).GroundTile);
 
             // The box's pop-up ends as the battle log's clip does, with RootAnimation.Destroy.
             GameObject itemPopUp = Animated("ItemPopUp", 1.2f, typeof(SpriteRenderer), typeof(RootAnimation), typeof(LogClip));

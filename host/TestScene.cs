@@ -1,6 +1,5 @@
 // The scene "TestScene", built in code as the scene file would hold it: GameTest's sandbox with a small
 // painted map, one actor, its screen effects, the kept transition canvas and "Main Camera".
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Tilemaps;
 using UnityEngine.UI;
@@ -15,16 +14,7 @@ namespace Host
 
             // The map painted in the scene: a maze dug through AutoTilemap's own members, so every odd cell,
             // (3,-3) among them, is floor.
-            GameObject grid = Host.Build.Obj("Grid", null, typeof(Grid), typeof(AutoTilemap));
-            grid.GetComponent<Grid>().cellSize = new Vector3(16f, 16f, 0f);
-            AutoTilemap autoTilemap = grid.GetComponent<AutoTilemap>();
-            autoTilemap.tilemaps = new List<Tilemap>
-            {
-                Host.Build.Obj("Wall", grid.transform, typeof(Tilemap)).GetComponent<Tilemap>(),
-                Host.Build.Obj("Ground", grid.transform, typeof(Tilemap)).GetComponent<Tilemap>(),
-            };
-            autoTilemap.wallTile = Tile("WallTile");
-            autoTilemap.groundTile = Tile("GroundTile");
+            AutoTilemap autoTilemap = Host.Build.Grid(Tile("WallTile"), Tile("GroundTile"));
             autoTilemap.AutoMappingExpandWall(9, 9);
             while (autoTilemap.PlaceTile(3, 3, autoTilemap.groundTilemapIndex)) { }
 
