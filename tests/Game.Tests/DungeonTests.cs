@@ -138,14 +138,14 @@ public class DungeonTests
             Assert.Equal(15, Dungeon.Unit.HP);
             Assert.Null(Dungeon.Unit.Inventory[1]);
 
-            Dungeon.Unit.GainItem(Item.Create(ItemCategory.UseItem, 4));
+            Dungeon.Unit.GainItem(Item.Create(ItemCategory.UseItem, 30));
             int turns = Dungeon.PowerUpTurns();
             Dungeon.Act("tab");
             Dungeon.Act("e");
             Assert.Equal("\u3000すてる", Dungeon.Text("Canvas/ConfirmDialog(Clone)/Panel/Button1/Text"));
             Dungeon.Answer(true);
             Assert.Contains("すてられない", Dungeon.Logs());
-            Assert.Equal("てんしのわ", Dungeon.Unit.Inventory[1].BaseParameter.Name);
+            Assert.Equal("おとどけもの", Dungeon.Unit.Inventory[1].BaseParameter.Name);
             Assert.Equal(turns, Dungeon.PowerUpTurns());
         }
     }
