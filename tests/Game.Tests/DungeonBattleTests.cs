@@ -17,26 +17,139 @@ public class DungeonBattleTests
         using (new Dungeon())
         {
             Vector3Int start = Line(3, out string toward);
-            Dungeon.Enemies.Create(3).SetGridPosition(start + 3 * Dungeon.Step(toward));
+            Dungeon.Enemies.Create(3).SetGridPosition(Ahead(start, toward, 3));
             BulletManager bullets = GameObject.Find("BulletManager").GetComponent<BulletManager>();
-            HashSet<Vector3Int> seen = new HashSet<Vector3Int>();
+            HashSet<int> seen = new HashSet<int>();
 
             UnityPlayer.Press("space");
-            UnityPlayer.Run(0.6f);
-            UnityPlayer.Release("space");
-            for (int i = 0; i < 600 && (i < 2 || !Dungeon.Ready()); i++)
+            for (int i = 0; i < 600 && (i < 40 || !Dungeon.Ready()); i++)
             {
+                if (i == 36)
+                    UnityPlayer.Release("space");
                 UnityPlayer.RunFrame();
-                foreach (Bullet bullet in bullets.Bullets.Where(b => b != null && !b.IsDead))
-                    seen.Add(bullet.GridPosition);
+                seen.UnionWith(new[] { 1, 2 }.Where(n => Glyph(Ahead(start, toward, n)) == '*'));
             }
 
             Assert.True(Dungeon.Ready());
-            Assert.Contains(start + Dungeon.Step(toward), seen);
-            Assert.True(Dungeon.Unit.HP < 15);
+            Assert.Equal(new[] { 1, 2 }, seen.OrderBy(n => n));
+            Assert.Equal(13, Dungeon.Unit.HP);
             Assert.Empty(bullets.Bullets);
-            Assert.Empty(Object.FindObjectsByType<Bullet>(FindObjectsSortMode.None));
+            Assert.DoesNotContain(UnityPlayer.SceneObjects, o => o.GetComponent<Bullet>() != null);
         }
+    }
+
+    // D16: the power-up (Action-timed) ticks down at each turn's end and ends with its icon; its BasePowerUp passive
+    // hits 2 harder than the same bump without it.
+    [Fact]
+    public void APowerUpTicksDownAndItsPassiveAddsDamage()
+    {
+        using (new Dungeon())
+        {
+            Vector3Int start = Dungeon.Corner(out string open, out string _);
+            Battler golem = Dungeon.Enemies.Create(6);
+            golem.SetGridPosition(start + Dungeon.Step(open));
+            GameObject icon = GameObject.Find("Canvas/Panel/Status04/IconPowerUp");
+            Dungeon.Unit.States[Battler.GetPowerUpStateID()].Turn = 2;
+
+            Dungeon.Wait();
+            Assert.Equal(1, Dungeon.PowerUpTurns());
+            Assert.True(icon.activeSelf);
+            string power = Dungeon.Text("Canvas/Panel/Status02/TextPower");
+            Dungeon.Act(open);
+            int strong = 14 - golem.HP;
+            Assert.False(Dungeon.Unit.States[Battler.GetPowerUpStateID()].IsValid);
+            Assert.False(icon.activeSelf);
+            Dungeon.Act(open);
+
+            Assert.Equal(strong - 2, 14 - strong - golem.HP);
+            Assert.Equal(int.Parse(power) - 2, int.Parse(Dungeon.Text("Canvas/Panel/Status02/TextPower")));
+        }
+    }
+
+    // D17: killing a 1-HP スライム and a 1-HP まほうつかい pays their coins, raises MaxHP and ATK as their ExpTypes say,
+    // logs it, and the まほうつかい's 100% drop lies on its cell.
+    [Fact]
+    public void KillsPayCoinsGrowthAndADrop()
+    {
+        using (new Dungeon())
+        {
+            Vector3Int start = Dungeon.Corner(out string open, out string _);
+            int atk = Dungeon.Unit.AttackPower;
+            foreach (int id in new[] { 1, 3 })
+            {
+                Battler enemy = Dungeon.Enemies.Create(id);
+                enemy.SetGridPosition(start + Dungeon.Step(open));
+                enemy.HP = 1;
+                Dungeon.Act(open);
+            }
+
+            Assert.True(UnityPlayer.RunUntil(() => Dungeon.Text("Canvas/Panel/Status01/TextCoin") == "004", 5f));
+            Assert.Equal((4, 4), (Dungeon.Unit.Coins, Dungeon.Player.EarnedCoins));
+            Assert.Equal(("16", atk + 1), (Dungeon.Text("Canvas/Panel/Status01/TextMaxHP"), Dungeon.Unit.AttackPower));
+            Assert.Contains("スライムをたおした!", Dungeon.Logs());
+            Assert.Contains("さいだいHPがあがった!", Dungeon.Logs());
+            Assert.Contains("ATKがあがった!", Dungeon.Logs());
+            Assert.Empty(Dungeon.Enemies.EnemyList);
+            Assert.Equal("ほのおのまきもの", Assert.Single(Dungeon.Objects.DropItems).Item.BaseParameter.Name);
+            Assert.Equal('!', Glyph(start + Dungeon.Step(open)));
+        }
+    }
+
+    // D18: dying offers the continue; "はい" brings a support character with an item, then floor 01 again with full HP
+    // and half the coins. A second death offers nothing and ends the run on the result screen.
+    [Fact]
+    public void ContinuingOnceBringsHelpAndTheSameFloor()
+    {
+        using (new Dungeon())
+        {
+            Dungeon.Unit.Coins = 10;
+            Die();
+            Assert.Equal("5", Dungeon.Text(Dialog + "/Panel/TextTime"));
+            UnityPlayer.Tap("enter");
+            Assert.True(UnityPlayer.RunUntil(() => Host.MapView.Draw()?.Contains('A') == true, 10f));
+            Assert.True(UnityPlayer.RunUntil(Dungeon.Ready, 10f));
+
+            Assert.Equal((1, "01"), (Dungeon.Game.FloorNum, Dungeon.Text("Canvas/Panel/Status01/TextStairs")));
+            Assert.Equal(Dungeon.Unit.MaxHP, Dungeon.Unit.HP);
+            Assert.Equal((5, 0), (Dungeon.Unit.Coins, Dungeon.Player.ContinueCount));
+            Assert.Contains(Dungeon.Unit.Inventory, item => item != null);
+
+            Die();
+            Assert.Null(GameObject.Find(Dialog));
+            Assert.Contains("ゴーレムにやられた", Dungeon.Text("Canvas/Result(Clone)/ResultText"));
+        }
+    }
+
+    // D18: the continue counts down from 5 s; at 0 the selected "いいえ" is the answer and the run ends.
+    [Fact]
+    public void DecliningTheContinueEndsTheRun()
+    {
+        using (new Dungeon())
+        {
+            Die();
+            // The dialog selects "はい" again when its open animation ends.
+            UnityPlayer.Run(0.3f);
+            UnityPlayer.Tap("rightArrow");
+            Assert.Equal(Dialog + "/Panel/Button2", Dungeon.Selected());
+            UnityPlayer.Run(4.5f);
+            Assert.Equal("1", Dungeon.Text(Dialog + "/Panel/TextTime"));
+            Assert.True(UnityPlayer.RunUntil(() => GameObject.Find("Canvas/Result(Clone)") != null, 5f));
+            Assert.Contains("ぺこらは1Fで", Dungeon.Text("Canvas/Result(Clone)/ResultText"));
+        }
+    }
+
+    const string Dialog = "Canvas/ConfirmDialogTL(Clone)";
+
+    /// <summary>The player at 1 HP beside a ゴーレム waits a turn; the game runs until the continue or the result shows.</summary>
+    static void Die()
+    {
+        Vector3Int start = Dungeon.Corner(out string open, out string _);
+        Dungeon.Enemies.Create(6).SetGridPosition(start + Dungeon.Step(open));
+        Dungeon.Unit.HP = 1;
+        UnityPlayer.Press("space");
+        UnityPlayer.Run(0.6f);
+        UnityPlayer.Release("space");
+        Assert.True(UnityPlayer.RunUntil(() => Dungeon.Selected() == Dialog + "/Panel/Button1" || GameObject.Find("Canvas/Result(Clone)") != null, 15f));
     }
 
     static readonly string[] Keys = { "upArrow", "downArrow", "leftArrow", "rightArrow" };
@@ -50,7 +163,7 @@ public class DungeonBattleTests
         Dungeon.Corner(out string _, out string _);
         foreach (Vector3Int cell in Cells())
             foreach (string key in Keys)
-                if (Enumerable.Range(0, n + 1).All(i => Dungeon.Unit.CheckPlacePass(cell + i * Dungeon.Step(key))))
+                if (Enumerable.Range(0, n + 1).All(i => !Dungeon.Map.CheckWall(Ahead(cell, key, i))))
                 {
                     Dungeon.Unit.SetGridPosition(cell);
                     toward = key;
@@ -58,6 +171,18 @@ public class DungeonBattleTests
                     return cell;
                 }
         throw new System.InvalidOperationException("no line");
+    }
+
+    static Vector3Int Ahead(Vector3Int cell, string key, int n)
+    {
+        Vector3Int step = Dungeon.Step(key);
+        return cell + new Vector3Int(step.x * n, step.y * n, 0);
+    }
+
+    /// <summary>What the text screen's map shows on a cell.</summary>
+    static char Glyph(Vector3Int cell)
+    {
+        return Host.MapView.Draw().Split('\n')[-cell.y][cell.x];
     }
 
     static IEnumerable<Vector3Int> Cells()
