@@ -212,17 +212,17 @@ public class PlayRecord
     /// </summary>
     public bool LoadDiscoverd()
     {
+        bool loaded = true;
         foreach (DiscoveredItemName name in System.Enum.GetValues(typeof(DiscoveredItemName)))
         {
-            // Stops at the first category with no saved data; categories loaded before it have
-            // already been replaced.
+            // Every category is loaded; one with no saved data keeps its defaults.
             if (!LoadDiscovered(name))
             {
-                return false;       // 読み込まれてなかったら失敗を返す
+                loaded = false;       // 読み込まれてなかったら失敗を返す
             }
         }
 
-        return true;
+        return loaded;
     }
     /// <summary>
     /// 発見済みフラグを読み込み
