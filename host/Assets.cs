@@ -113,7 +113,7 @@ namespace Host
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if ((field.IsPublic || field.IsDefined(typeof(SerializeField))) && !field.IsInitOnly
-                        && !field.IsNotSerialized && IsSerializable(field.FieldType))
+                        && !field.IsDefined(typeof(NonSerializedAttribute)) && IsSerializable(field.FieldType))
                         fields.Add(field.Name, field);
                 }
             }

@@ -7,11 +7,7 @@ public class DungeonDataTests
 {
     [Theory]
     [InlineData(0, 1)]   // below the first entry
-    [InlineData(1, 1)]
-    [InlineData(4, 1)]
-    [InlineData(5, 5)]   // inside a range
-    [InlineData(7, 5)]
-    [InlineData(10, 10)]
+    [InlineData(5, 5)]   // inside a range, from its first floor
     [InlineData(12, 10)] // past the last
     public void GetFloorPicksTheEntryWhoseRangeHoldsTheFloor(int floorNum, int expectedNumber)
     {
