@@ -118,32 +118,13 @@ namespace Host
             return confirm.gameObject;
         }
 
-        /// <summary>A battle-log line: root with a child "Text"; its clip ends by calling RootAnimation.Destroy.</summary>
+        /// <summary>A battle-log line: root with a child "Text"; its 2 s clip ends with an event calling RootAnimation.Destroy.</summary>
         static GameObject BattleLog()
         {
-            GameObject root = UnityPlayer.CreatePrefab("BattleLog", typeof(RectTransform), typeof(RootAnimation), typeof(LogClip));
+            GameObject root = UnityPlayer.CreatePrefab("BattleLog", typeof(RectTransform), typeof(RootAnimation), typeof(Animator));
+            root.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = "BattleLog" }.State("Show", 2f).Event("Show", "Destroy");
             Build.Text("Text", root.transform);
             return root;
-        }
-    }
-
-    /// <summary>
-    /// Plays the battle log's animation clip, which has no art here: after its length the clip's
-    /// last event calls RootAnimation.Destroy, as in the prefab.
-    /// </summary>
-    public class LogClip : MonoBehaviour
-    {
-        public float length = 2f;
-        float time;
-
-        void Update()
-        {
-            time += Time.deltaTime;
-            if (time >= length)
-            {
-                enabled = false;
-                GetComponent<RootAnimation>().Destroy();
-            }
         }
     }
 }

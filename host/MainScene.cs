@@ -41,9 +41,7 @@ namespace Host
 
             AutoTilemap autoTilemap = Host.Build.Grid(game.DungeonData.GetFloor(1).WallTile, game.DungeonData.GetFloor(1).GroundTile);
 
-            // The box's pop-up ends as the battle log's clip does, with RootAnimation.Destroy.
-            GameObject itemPopUp = Animated("ItemPopUp", 1.2f, typeof(SpriteRenderer), typeof(RootAnimation), typeof(LogClip));
-            itemPopUp.GetComponent<LogClip>().length = 1.2f;
+            GameObject itemPopUp = Animated("ItemPopUp", 1.2f, typeof(SpriteRenderer));
             GameObjectManager objects = Host.Build.Obj("GameObjectManager", null).AddComponent<GameObjectManager>();
             Stairs stairs = Piece<Stairs>(Stairs.DefaultSortingOrder).GetComponent<Stairs>();
             stairs.DescendingCircleSprite = new Sprite("MagicCircle");
@@ -122,11 +120,11 @@ namespace Host
             return prefab;
         }
 
-        /// <summary>An effect or pop-up prefab whose Animator plays one clip of the given length.</summary>
+        /// <summary>An effect or pop-up prefab whose Animator plays one clip of the given length, ending with an event calling RootAnimation.Destroy.</summary>
         static GameObject Animated(string name, float length, params System.Type[] components)
         {
-            GameObject prefab = UnityPlayer.CreatePrefab(name, components.Append(typeof(Animator)).ToArray());
-            prefab.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = name }.State("Play", length);
+            GameObject prefab = UnityPlayer.CreatePrefab(name, components.Append(typeof(RootAnimation)).Append(typeof(Animator)).ToArray());
+            prefab.GetComponent<Animator>().runtimeAnimatorController = new RuntimeAnimatorController { name = name }.State("Play", length).Event("Play", "Destroy");
             return prefab;
         }
 

@@ -6,8 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the battle and system effects of the EffectData asset with their SEs, and the damage and
-/// item pop-ups. Every instance is removed once its animation has played, so an effect is playing
-/// while one of its instances is alive. Times in the data are in 1/60 s, as SoundManager's.
+/// item pop-ups. Every instance removes itself when its animation ends (RootAnimation.Destroy), so
+/// an effect is playing while one of its instances is alive. Times in the data are in 1/60 s, as SoundManager's.
 /// </summary>
 public class EffectManager : MonoBehaviour
 {
@@ -114,20 +114,11 @@ public class EffectManager : MonoBehaviour
             SoundManager.Instance.PlaySE(se.TrackNo, se.StartTime);
     }
 
+    // インスタンスはアニメーションの最後にRootAnimation.Destroyで自身を消す
     private GameObject Play(GameObject prefab, Transform parent, Vector3 position)
     {
         var instance = Instantiate(prefab, parent);
         instance.transform.position = position;
-        StartCoroutine(DestroyAfterAnimation(instance));
         return instance;
-    }
-
-    // アニメーションが終わったら消す（RootAnimation.Destroyのアニメーションイベントと同じ）
-    private IEnumerator DestroyAfterAnimation(GameObject instance)
-    {
-        var animator = instance.GetComponent<Animator>();
-        yield return new WaitUntil(() => !instance || animator.GetCurrentAnimatorStateInfo(0).normalizedTime >= 1.0f);
-        if (instance)
-            Destroy(instance);
     }
 }

@@ -42,8 +42,10 @@ public class DungeonEventTests
             box = Box(start + Dungeon.Step(open), Item.Create(ItemCategory.UseItem, 3));
             int turns = Dungeon.PowerUpTurns();
             Dungeon.Act(open);
-            Dungeon.Answer(true);
-            Assert.Contains("アイテムがいっぱいだ!", Dungeon.Logs());
+            UnityPlayer.Run(0.3f);
+            UnityPlayer.Tap("enter");
+            Assert.True(UnityPlayer.RunUntil(() => Dungeon.Logs().Contains("アイテムがいっぱいだ!"), 5f));
+            Assert.True(UnityPlayer.RunUntil(Dungeon.Ready, 10f));
             Assert.False(box.IsOpen);
             Assert.Equal(turns - 1, Dungeon.PowerUpTurns());
         }

@@ -171,7 +171,11 @@ namespace UnityEngine
             {
                 if (m_States[layer] == null)
                     continue;
+                float before = m_Times[layer];
                 m_Times[layer] += deltaTime * m_Speed;
+                RuntimeAnimatorController.StateDef played = m_States[layer];
+                if (played.endEvent != null && before < played.length && m_Times[layer] >= played.length)
+                    PlayerLoop.SendMessage(gameObject, played.endEvent);
                 for (int hops = 0; hops < 100 && m_States[layer].next != null && m_Times[layer] >= m_States[layer].length; hops++)
                 {
                     float over = m_Times[layer] - m_States[layer].length;
@@ -220,7 +224,7 @@ namespace UnityEngine
 
     /// <summary>
     /// The controller: as .controller assets don't exist here, the host builds it in code with State,
-    /// Trigger, Bool and Float (a stand-in-only API).
+    /// Trigger, Bool, Float and Event (a stand-in-only API).
     /// </summary>
     public class RuntimeAnimatorController : Object
     {
@@ -229,6 +233,7 @@ namespace UnityEngine
             public string name;
             public float length;
             public string next;
+            public string endEvent;
         }
 
         internal class LayerDef
@@ -249,6 +254,13 @@ namespace UnityEngine
         public RuntimeAnimatorController State(string name, float length, int layer = 0, string next = null)
         {
             Layer(layer).states.Add(new StateDef { name = name, length = length, next = next });
+            return this;
+        }
+
+        /// <summary>An animation event at the end of the state's clip: calls `function` on the object's scripts.</summary>
+        public RuntimeAnimatorController Event(string state, string function, int layer = 0)
+        {
+            FindState(layer, state).endEvent = function;
             return this;
         }
 

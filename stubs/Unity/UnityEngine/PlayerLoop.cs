@@ -179,6 +179,13 @@ namespace UnityEngine
                 Invoke(mb, method);
         }
 
+        // An animation event: the function is called on every script of the object that has it.
+        internal static void SendMessage(GameObject go, string message)
+        {
+            foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+                Call(mb, message);
+        }
+
         private static void Invoke(MonoBehaviour mb, MethodInfo method)
         {
             try
