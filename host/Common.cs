@@ -13,7 +13,7 @@ namespace Host
     {
         /// <summary>
         /// "Main Camera" (Camera); the kept TransitionEffects (own canvas, not named "Canvas"; an Image with Fade)
-        /// and SoundManager (SoundData; BGM, ME and SE sources); the EventSystem with its InputSystemUIInputModule.
+        /// and SoundManager (SoundData; BGM, ME and SE sources); the EventSystem with its InputSystemUIInputModule and UINavigationSoundController.
         /// TransitionEffects and SoundManager are in every scene: their SingletonDontDestroy drops later copies.
         /// </summary>
         public static void SceneBasics()
@@ -38,7 +38,7 @@ namespace Host
             for (int i = 0; i < 4; i++)
                 soundManager.SEAudioSources.Add(Build.Obj("SE", sound.transform, typeof(AudioSource)).GetComponent<AudioSource>());
 
-            Build.Obj("EventSystem", null, typeof(EventSystem), typeof(InputSystemUIInputModule));
+            Build.Obj("EventSystem", null, typeof(EventSystem), typeof(InputSystemUIInputModule), typeof(UINavigationSoundController));
         }
 
         /// <summary>A WindowManager with its prefabs: battle log, alert, confirm and timed confirm.</summary>

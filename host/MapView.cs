@@ -8,10 +8,10 @@ namespace Host
 {
     public static class MapView
     {
-        /// <summary>The visible floor as text, or null outside the dungeon.</summary>
+        /// <summary>The visible floor as text, or null in a scene without a map.</summary>
         public static string Draw()
         {
-            GameObject grid = UnityPlayer.SceneName == "MainScene" ? GameObject.Find("Grid") : null;
+            GameObject grid = GameObject.Find("Grid");
             AutoTilemap map = grid != null ? grid.GetComponent<AutoTilemap>() : null;
             if (map == null || map.Width == 0)
                 return null;
@@ -37,8 +37,8 @@ namespace Host
                     text.Append(cells[r, x]);
                 text.Append('\n');
             }
-            Player player = GameObject.Find("Player").GetComponent<Player>();
-            if (player.Unit != null)
+            Player player = GameObject.Find("Player")?.GetComponent<Player>();
+            if (player != null && player.Unit != null)
             {
                 // The weapon and item slots are icons on the status panel; ">" marks the selected slot.
                 text.Append("ぶき: ").Append(Name(player.Unit.Inventory[0])).Append("  アイテム:");
@@ -62,7 +62,7 @@ namespace Host
                 case Statue _: return '&';
                 case DropItem _: return '!';
                 case Bullet _: return '*';
-                default: return 'A';
+                default: return 'A'; // the support character, or the sandbox's actor
             }
         }
 
