@@ -29,11 +29,11 @@ namespace CI.QuickSave
 
         public T Read<T>(string key)
         {
-            if (!_items.TryGetValue(key, out JToken token))
+            if (!TryRead(key, out T result))
             {
                 throw new QuickSaveException("Key does not exist: " + key);
             }
-            return token.ToObject<T>(JsonSerialiser.Serialiser);
+            return result;
         }
 
         public bool TryRead<T>(string key, out T result)

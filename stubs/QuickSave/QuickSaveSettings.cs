@@ -14,8 +14,7 @@ namespace CI.QuickSave
     public enum SecurityMode
     {
         None,
-        Aes,
-        Base64
+        Aes
     }
 
     public enum CompressionMode

@@ -37,10 +37,6 @@ namespace CI.QuickSave.Core.Storage
             {
                 text = Decrypt(text, settings.Password);
             }
-            else if (settings.SecurityMode == SecurityMode.Base64)
-            {
-                text = Encoding.UTF8.GetString(System.Convert.FromBase64String(text));
-            }
             return JObject.Parse(Compression.Decompress(text, settings.CompressionMode));
         }
 
@@ -50,10 +46,6 @@ namespace CI.QuickSave.Core.Storage
             if (settings.SecurityMode == SecurityMode.Aes)
             {
                 text = Encrypt(text, settings.Password);
-            }
-            else if (settings.SecurityMode == SecurityMode.Base64)
-            {
-                text = System.Convert.ToBase64String(Encoding.UTF8.GetBytes(text));
             }
             Directory.CreateDirectory(BasePath);
             File.WriteAllText(PathOf(root), text);
