@@ -2360,7 +2360,7 @@ public class GameMain : GameLoop
                 // 失われるのでおそらくは発見済みでの使用はあると考えます
                 player.PlayRecord.UpdateDiscovered(
                     PlayRecord.DiscoveredItemName.Item, 
-                    TreasureBox.Item.BaseParameter.ID);
+                    TreasureBox.Item.BaseParameter.ID, true);
             }
             else
             {
@@ -2819,7 +2819,7 @@ public class GameMain : GameLoop
 
                     player.PlayRecord.UpdateDiscovered(
                         PlayRecord.DiscoveredItemName.Enemy, 
-                        enemyParam.ID);
+                        enemyParam.ID, true);
                 }
                 
                 // 50階のボス撃破後、倒した位置に階段を置いてマジックサークルにする
@@ -2852,7 +2852,7 @@ public class GameMain : GameLoop
                         {
                             player.PlayRecord.UpdateDiscovered(
                                 PlayRecord.DiscoveredItemName.Item, 
-                                dropItem.ID);
+                                dropItem.ID, true);
                         }
                     }
 

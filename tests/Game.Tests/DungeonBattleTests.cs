@@ -95,6 +95,35 @@ public class DungeonBattleTests
         }
     }
 
+    // D17, E1: an enemy killed in a run is kept as met; after giving up and the result, the encyclopedia's enemy tab
+    // lists it by name and one never met as "？？？".
+    [Fact]
+    public void AKilledEnemyIsListedInTheEncyclopedia()
+    {
+        using (new Dungeon())
+        {
+            Vector3Int start = Dungeon.Corner(out string open, out string _);
+            Battler slime = Dungeon.Enemies.Create(1);
+            slime.SetGridPosition(start + Dungeon.Step(open));
+            slime.HP = 1;
+            Dungeon.Act(open);
+            Dungeon.Act("q");
+            Dungeon.Answer(true);
+            Assert.True(UnityPlayer.RunUntil(() => GameObject.Find("Canvas/Result(Clone)") != null, 5f));
+            UnityPlayer.Run(1f);
+            UnityPlayer.Tap("enter");
+            Assert.True(UnityPlayer.RunUntil(() => UnityPlayer.SceneName == "TitleScene", 5f));
+
+            UnityPlayer.Reset();
+            EncyclopediaTests.OpenPanel(3);
+            EncyclopediaTests.Keys("downArrow", "downArrow", "enter");
+            List<string> texts = EncyclopediaTests.VisibleTexts();
+            Assert.Contains("スライム", texts);
+            Assert.DoesNotContain("ドラゴン", texts);
+            Assert.Contains("？？？", texts);
+        }
+    }
+
     // D18: dying offers the continue; "はい" brings a support character with an item, then floor 01 again with full HP
     // and half the coins. A second death offers nothing and ends the run on the result screen.
     [Fact]
