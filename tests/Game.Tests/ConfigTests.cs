@@ -59,18 +59,20 @@ public class ConfigTests
         }
     }
 
-    // C3: leaving writes config.json; the next scene's GameLoop.Init reads it back.
+    // C3: leaving writes config.json, on a new install too (no data folder yet); the next scene's GameLoop.Init
+    // reads it back.
     [Fact]
     public void C3_ConfigIsSavedOnLeavingAndReadAtTheNextStart()
     {
         UnityPlayer.Reset();
-        using (var folder = new TempDataPath())
+        using (var temp = new TempDataPath())
         {
+            string folder = UnityPlayer.PersistentDataPath = Path.Combine(temp.Path, "new");
             OpenPanel(4);
             Keys("enter", "rightArrow", "enter", "escape", "downArrow", "enter", "enter", "k", "escape", "escape", "enter");
             UnityPlayer.Run(1f);
             Assert.Equal("SelectButton1", Selected);
-            JObject json = JObject.Parse(File.ReadAllText(Path.Combine(folder.Path, "config.json")));
+            JObject json = JObject.Parse(File.ReadAllText(Path.Combine(folder, "config.json")));
             Assert.True((bool)json["BGM"]);
             Assert.False((bool)json["SE"]);
             Assert.Equal("<Keyboard>/k", (string)json["bindings"][0]["path"]);

@@ -14,9 +14,10 @@ namespace UnityEngine
             PlayerLoop.s_Scenes[name] = builder;
         }
 
-        /// <summary>Loads the first scene at once.</summary>
+        /// <summary>Creates persistentDataPath, as Unity does before any script runs, and loads the first scene at once.</summary>
         public static void Start(string firstScene)
         {
+            System.IO.Directory.CreateDirectory(Application.persistentDataPath);
             PlayerLoop.LoadNow(firstScene);
         }
 
