@@ -49,7 +49,11 @@ namespace Host
             manager.PrefabAlert = Alert();
             manager.PrefabConfirm = Confirm<ConfirmDialog>("ConfirmDialog");
             GameObject confirmTL = Confirm<ConfirmDialogTL>("ConfirmDialogTL");
-            confirmTL.GetComponent<ConfirmDialogTL>().TextTime = Build.Text("TextTime", confirmTL.transform.Find("Panel"));
+            ConfirmDialogTL timed = confirmTL.GetComponent<ConfirmDialogTL>();
+            timed.TextTime = Build.Text("TextTime", confirmTL.transform.Find("Panel"));
+            // ConfirmTL sets no texts: the continue question and its answers are the prefab's own.
+            timed.Label.text = "\n\nコンティニューしますか?";
+            timed.SetButtonText("はい", " いいえ");
             manager.PrefabConfirmTL = confirmTL;
             return manager;
         }

@@ -4,12 +4,13 @@ using System.Text;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Host
 {
     public static class Screen
     {
-        /// <summary>Prints the scene, every visible text with where it is, the selected object and, in the dungeon, the map.</summary>
+        /// <summary>Prints the scene, every visible text with where it is (marked when its Toggle is on), the selected object and, in the dungeon, the map.</summary>
         public static void Print(TextWriter output)
         {
             output.WriteLine($"=== {UnityPlayer.SceneName} ===");
@@ -19,7 +20,10 @@ namespace Host
             {
                 TMP_Text tmp = obj.GetComponent<TMP_Text>();
                 if (tmp == null || !obj.activeInHierarchy || !tmp.enabled || string.IsNullOrWhiteSpace(tmp.text)) continue;
-                output.WriteLine($"[{PathOf(obj.transform)}] {tmp.text.Replace("\n", " / ")}");
+                // A text on a Toggle that is on is marked with '*'.
+                Toggle toggle = obj.transform.parent != null ? obj.transform.parent.GetComponent<Toggle>() : null;
+                string mark = toggle != null && toggle.isOn ? "*" : "";
+                output.WriteLine($"[{PathOf(obj.transform)}] {mark}{tmp.text.Replace("\n", " / ")}");
             }
             GameObject selected = EventSystem.current != null ? EventSystem.current.currentSelectedGameObject : null;
             output.WriteLine($"selected: {(selected != null ? PathOf(selected.transform) : "-")}");

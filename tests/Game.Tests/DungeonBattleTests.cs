@@ -124,8 +124,8 @@ public class DungeonBattleTests
         }
     }
 
-    // D18: dying offers the continue; "はい" brings a support character with an item, then floor 01 again with full HP
-    // and half the coins. A second death offers nothing and ends the run on the result screen.
+    // D18: dying offers the continue, asked with はい/いいえ; "はい" brings a support character with an item, then floor 01
+    // again with full HP and half the coins. A second death offers nothing and ends the run on the result screen.
     [Fact]
     public void ContinuingOnceBringsHelpAndTheSameFloor()
     {
@@ -134,6 +134,8 @@ public class DungeonBattleTests
             Dungeon.Unit.Coins = 10;
             Die();
             Assert.Equal("5", Dungeon.Text(Dialog + "/Panel/TextTime"));
+            Assert.Equal("\n\nコンティニューしますか?", Dungeon.Text(Dialog + "/Panel/Label"));
+            Assert.Equal(("はい", " いいえ"), (Dungeon.Text(Dialog + "/Panel/Button1/Text"), Dungeon.Text(Dialog + "/Panel/Button2/Text")));
             UnityPlayer.Tap("enter");
             Assert.True(UnityPlayer.RunUntil(() => Host.MapView.Draw()?.Contains('A') == true, 10f));
             Assert.True(UnityPlayer.RunUntil(Dungeon.Ready, 10f));
