@@ -107,10 +107,7 @@ public class DungeonBattleTests
             slime.SetGridPosition(start + Dungeon.Step(open));
             slime.HP = 1;
             Dungeon.Act(open);
-            Dungeon.Act("q");
-            Dungeon.Answer(true);
-            Assert.True(UnityPlayer.RunUntil(() => GameObject.Find("Canvas/Result(Clone)") != null, 5f));
-            UnityPlayer.Run(1f);
+            Dungeon.GiveUp();
             UnityPlayer.Tap("enter");
             Assert.True(UnityPlayer.RunUntil(() => UnityPlayer.SceneName == "TitleScene", 5f));
 

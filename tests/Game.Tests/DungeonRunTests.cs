@@ -21,10 +21,7 @@ public class DungeonRunTests
             Assert.Equal((3, 2), (Dungeon.Game.FloorNum, Dungeon.Player.JobBoxDeliveryDistance));
             int coins = Dungeon.Unit.Coins;
 
-            Dungeon.Act("q");
-            Dungeon.Answer(true);
-            Assert.True(UnityPlayer.RunUntil(() => Shown("Result"), 5f));
-            UnityPlayer.Run(1f);
+            Dungeon.GiveUp();
             Assert.Equal((coins + 21).ToString("000"), Dungeon.Text("Canvas/Panel/Status01/TextCoin"));
             Assert.Equal("0", Dungeon.Text("Canvas/Result(Clone)/ScoreText"));
             UnityPlayer.Tap("enter");

@@ -235,10 +235,7 @@ public class DungeonTests
         {
             Dungeon.Unit.Coins = 12;
             Dungeon.Player.EarnedCoins = 7;
-            Dungeon.Act("q");
-            Dungeon.Answer(true);
-            Assert.True(UnityPlayer.RunUntil(() => GameObject.Find("Canvas/Result(Clone)") != null, 5f));
-            UnityPlayer.Run(1f);
+            Dungeon.GiveUp();
             Assert.Equal("7", Dungeon.Text("Canvas/Result(Clone)/ScoreText"));
             UnityPlayer.Tap("enter");
             Assert.True(UnityPlayer.RunUntil(() => UnityPlayer.SceneName == "TitleScene", 5f));
@@ -353,6 +350,15 @@ public sealed class Dungeon : System.IDisposable
             UnityPlayer.Tap("rightArrow");
         UnityPlayer.Tap("enter");
         UnityPlayer.RunUntil(() => Ready() || GameObject.Find("Canvas/Result(Clone)") != null, 10f);
+    }
+
+    /// <summary>Gives up ("q", "はい") and runs until the result has shown.</summary>
+    public static void GiveUp()
+    {
+        Act("q");
+        Answer(true);
+        Assert.True(UnityPlayer.RunUntil(() => GameObject.Find("Canvas/Result(Clone)") != null, 5f));
+        UnityPlayer.Run(1f);
     }
 
     static readonly string[] Keys = { "upArrow", "downArrow", "leftArrow", "rightArrow" };
