@@ -258,6 +258,9 @@ public class Actor : MonoBehaviour
     {
         if (_isMoving) { return false; }
 
+        // The direction is stored before the pass check, because the diagonal wall test reads
+        // _moveDirect.
+        _moveDirect = direct;
         Vector2 v = GetDirection(direct);
         Vector3Int pos = new Vector3Int(
             _gridPosition.x + (int)v.x,
@@ -271,7 +274,6 @@ public class Actor : MonoBehaviour
         // Reserving claims the target cell through NextGridPosition without moving yet. Other
         // pieces' move checks treat that cell as taken from now on.
         NextGridPosition = pos;
-        _moveDirect = direct;
         return true;
     }
 
@@ -578,14 +580,16 @@ public class Actor : MonoBehaviour
     // 指定のエリアからランダム配置
     public bool RandomPlace(List<Vector2Int> area, int space = 0)
     {
-        // With an empty area, nothing is placed and the piece keeps its current cell.
-        if (area.Count == 0) return false;
-
-        int idx;
+        // With an empty area, or when every cell is blocked, nothing is placed and the piece keeps
+        // its current cell.
+        List<Vector2Int> cells = new List<Vector2Int>(area);
+        int idx = -1;
         do
         {
-            idx = Random.Range(0, area.Count);
-        } while (!Place((Vector3Int)area[idx], space));
+            if (idx >= 0) cells.RemoveAt(idx);
+            if (cells.Count == 0) return false;
+            idx = Random.Range(0, cells.Count);
+        } while (!Place((Vector3Int)cells[idx], space));
         return true;
     }
     public void RandomPlace(int space)

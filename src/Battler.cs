@@ -510,8 +510,8 @@ public class Battler : Actor, IDamageable, IRecoveryable
                     // 回避判定
                     foreach (var effect in Passives(PassiveEffectType.PhysicalProtection, PassiveEffectTrigger.None))
                     {
-                        // Range(1, 100) gives 1 to 99, so a Value of 99 or more always guards.
-                        if (effect.Value >= UnityEngine.Random.Range(1, 100))
+                        // Range(1, 101) gives 1 to 100, so a Value of 100 or more always guards.
+                        if (effect.Value >= UnityEngine.Random.Range(1, 101))
                         {
                             Result.HasGuard = true;
                             return false;

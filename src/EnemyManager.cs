@@ -136,11 +136,11 @@ public class EnemyManager : MonoBehaviour
                 continue;
             }
 
-            // Only the first NotIncidenceEnemy passive is compared with the fixed-pop ID.
+            // Every NotIncidenceEnemy passive is compared with the fixed-pop ID.
             List<PassiveEffect> passives = player.Unit.Passives(PassiveEffectType.NotIncidenceEnemy);
             if (passives.Count >= 1)
             {
-                if(passives[0].Value == actor.ID)
+                if(passives.Exists(passive => passive.Value == actor.ID))
                 {
                     continue;
                 }
@@ -205,13 +205,13 @@ public class EnemyManager : MonoBehaviour
 
         for (int i = 0; i < count; i++)
         {
-            // The drawn id overwrites the parameter, so every enemy in this call gets the same
-            // type.
+            // With id 0 a new enemy is drawn for each one.
+            int popId = id;
             if(id == 0)
             {
-                id = table.RafflePopItem(table.popList);
+                popId = table.RafflePopItem(table.popList);
             }
-            Battler instance = Create(id);
+            Battler instance = Create(popId);
             instance.RandomPlace(area, 0);
             instances.Add(instance);
         }

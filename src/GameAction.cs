@@ -73,9 +73,8 @@ public class GameAction
 
     public bool IsShot()
     {
-        // Only non-skill actions are scanned, yet the lookup goes through the skill table using
-        // the current action ID, so the ID must also be valid there.
-        if (_actionType != ActionType.Skill)
+        // Only skill actions are scanned, since the lookup goes through the skill table.
+        if (_actionType == ActionType.Skill)
         {
             foreach (UseEffect useEffect in skillData[ActionID].UseEffects)
             {

@@ -141,8 +141,6 @@ public class GameActionResult
 
     public void Clear()
     {
-        // Several flags are reset here, but ExcessDamage is not, so it carries over into the next
-        // action's result.
         source = null;
         _hasGuard = false;
         _hasProtected = false;
@@ -152,6 +150,7 @@ public class GameActionResult
         _hasRegenerate = false;
         _hasLethalDamage = false;
         _damage = 0;
+        _excessDamage = 0;
 
         System.Array.Clear(_addState, 0, _addState.Length);
         System.Array.Clear(_removeState, 0, _removeState.Length);

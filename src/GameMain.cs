@@ -343,6 +343,7 @@ public class GameMain : GameLoop
             if (_restartData.gamePhases == GamePhases.GameEnd)
             {
                 player.IsGiveUp = _restartData.isGiveUp;
+                player.HasDefeatedLastBoss = _restartData.gameEndSteps == GameEndSteps.GameClear;
                 player.Unit.Restart(_restartData.playCharacter);
                 
                 _gamePhase = GamePhases.GameEnd;

@@ -24,6 +24,8 @@ public class MapSearcher
     public List<Vector2Int> TargetArea { get { return _targetArea; } }
 
     Layer2D _targetGrid;
+    // MakeAroundArea の各マスに届いたときの残り歩数
+    Layer2D _reachCount;
 
     public List<Vector2Int> GetDeadEnd()
     {
@@ -170,6 +172,7 @@ public class MapSearcher
     Layer2D MakeAroundArea(Vector2Int startPosition, int range, bool includeSelf)
     {
         Layer2D aroundArea = new Layer2D(autoTilemap.Width, autoTilemap.Height);
+        _reachCount = new Layer2D(autoTilemap.Width, autoTilemap.Height);
         if (includeSelf)
         {
             // range + 1 is used because a count of 1 marks only the start cell. For example, range
@@ -207,8 +210,7 @@ public class MapSearcher
     }
     /// <summary>
     /// A depth-limited flood fill. Walls are not marked but are still walked through, so the area
-    /// can reach past a thin wall. The early return on an already marked cell can cut off a cell
-    /// that was first reached with a lower remaining count.
+    /// can reach past a thin wall. A cell is walked again when it is reached with more steps left.
     /// </summary>
     void MakeAroundArea(Layer2D aroundArea, Vector2Int checkPosition, int count)
     {
@@ -222,10 +224,11 @@ public class MapSearcher
         }
 
         int index = checkPosition.x + aroundArea.Width * checkPosition.y;
-        if (aroundArea.Values[index] == 1)
+        if (_reachCount.Values[index] >= count)
         {
             return;
         }
+        _reachCount.Values[index] = count;
 
         var checkWallPosition = new Vector3Int(checkPosition.x, -checkPosition.y);
         if (autoTilemap.CheckWall(checkWallPosition) == false)
@@ -292,8 +295,10 @@ public class MapSearcher
             ExcludeActorPosition(actorType, actor);
         }
 
-        // Unlike the actor overload, playCharacter is used without a null check here.
-        ExcludeActorPosition(actorType, playCharacter);
+        if (playCharacter)
+        {
+            ExcludeActorPosition(actorType, playCharacter);
+        }
     }
 
     /// <summary>
@@ -341,6 +346,7 @@ public class MapSearcher
     public void MakeActorPlaceAreaAround(Actor actor, int minRange, int maxRange)
     {
         Vector2Int start = (Vector2Int)actor.GridPosition;
+        _targetArea.Clear();
         MakeAreaAround(start, minRange, maxRange);
 
         List<Vector2Int> resize = new List<Vector2Int>(_targetArea);
@@ -357,6 +363,7 @@ public class MapSearcher
 
     public void MakePlaceAreaAround(Vector2Int start, int minRange, int maxRange)
     {
+        _targetArea.Clear();
         MakeAreaAround(start, minRange, maxRange);
 
         List<Vector2Int> resize = new List<Vector2Int>(_targetArea);
@@ -471,14 +478,11 @@ public class MapSearcher
             }
         }
 
-        // Any treasure box collision returns true at once and skips the checks for player,
-        // enemies, stairs, switches, traps and items that follow, so the order of these loops
-        // changes the result.
         foreach (var treasureBox in objectManager.TreasureBoxes)
         {
             if (treasureBox.CheckCollision(checkPosition, sortingOrder))
             {
-                return true;
+                return false;
             }
         }
 
@@ -548,7 +552,7 @@ public class MapSearcher
         {
             if (treasureBox.CheckCollision(checkPosition))
             {
-                return true;
+                return false;
             }
         }
 

@@ -767,8 +767,7 @@ public class PlayCharacter : Battler
     {
         for(int i = 1; i < Inventory.Length; ++i)
         {
-            // No null check here, so this expects every item slot to be filled.
-            Inventory[i].Clear();
+            Inventory[i]?.Clear();
             Inventory[i] = null;
         }
         UpdateModifyParameter();
@@ -836,9 +835,9 @@ public class PlayCharacter : Battler
     {
         if(_coinCount != 0)
         {
-            // Adds the remaining count at once but does not reset _coinCount, so the running
-            // coroutine keeps counting.
+            // Adds the remaining count at once; the running coroutine ends as the count is now 0.
             Coins += _coinCount;
+            _coinCount = 0;
         }
     }
 

@@ -237,23 +237,23 @@ public class PlayRecord
             case DiscoveredItemName.Weapon:
                 if (saveData.TryRead(SAVE_FOLDER, DISCOVERED_WEAPON_KEY, out result))
                 {
-                    // Loaded data replaces the whole table, so IDs added to the data after the
-                    // save are missing from it.
-                    _discoveredWeapon = result;
+                    // Loaded flags are merged into the table, so IDs added to the data after the
+                    // save stay in it as undiscovered.
+                    foreach (var pair in result) { _discoveredWeapon[pair.Key] = pair.Value; }
                 }
                 break;
 
             case DiscoveredItemName.Item:
                 if (saveData.TryRead(SAVE_FOLDER, DISCOVERED_ITEM_KEY, out result))
                 {
-                    _discoveredItem = result;
+                    foreach (var pair in result) { _discoveredItem[pair.Key] = pair.Value; }
                 }
                 break;
 
             case DiscoveredItemName.Enemy:
                 if (saveData.TryRead(SAVE_FOLDER, DISCOVERED_ENEMY_KEY, out result))
                 {
-                    _discoveredEnemy = result;
+                    foreach (var pair in result) { _discoveredEnemy[pair.Key] = pair.Value; }
                 }
                 break;
         }

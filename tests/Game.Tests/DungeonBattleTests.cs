@@ -92,6 +92,14 @@ public class DungeonBattleTests
             Assert.Empty(Dungeon.Enemies.EnemyList);
             Assert.Equal("ほのおのまきもの", Assert.Single(Dungeon.Objects.DropItems).Item.BaseParameter.Name);
             Assert.Equal('!', Glyph(start + Dungeon.Step(open)));
+
+            // A drop's search area is every floor cell within the range, walls walked through.
+            MapSearcher searcher = new MapSearcher();
+            searcher.BulidPlaceableAroundArea(ActorType.DropItem, (Vector2Int)start, 0, 3);
+            var diamond = from x in Enumerable.Range(0, Dungeon.Map.Width) from r in Enumerable.Range(0, Dungeon.Map.Height)
+                          let c = new Vector2Int(x, -r) where System.Math.Abs(c.x - start.x) + System.Math.Abs(c.y - start.y) <= 3
+                              && !Dungeon.Map.CheckWall(c) select c;
+            Assert.Equal(diamond.OrderBy(c => c.x).ThenBy(c => c.y), searcher.TargetArea.OrderBy(c => c.x).ThenBy(c => c.y));
         }
     }
 

@@ -62,6 +62,22 @@ public class DungeonTests
             Dungeon.Act(open);
             Assert.Equal(start + Dungeon.Step(open), Dungeon.Unit.GridPosition);
             Assert.Equal(turns - 1, Dungeon.PowerUpTurns());
+
+            // After that straight step, a diagonal (two keys) past a wall's corner is refused as well.
+            var cut = (from x in Enumerable.Range(0, Dungeon.Map.Width) from r in Enumerable.Range(0, Dungeon.Map.Height)
+                       let c = new Vector3Int(x, -r, 0) from h in new[] { "leftArrow", "rightArrow" } from v in new[] { "upArrow", "downArrow" }
+                       let to = c + Dungeon.Step(h) + Dungeon.Step(v)
+                       where Dungeon.Unit.CheckPlacePass(c) && Dungeon.Unit.CheckPlacePass(to) && !Dungeon.Map.CheckMapOutSide((Vector2Int)to)
+                           && Dungeon.Map.CheckWall(c + Dungeon.Step(h))
+                       select (c, h, v)).First();
+            Dungeon.Unit.SetGridPosition(cut.c);
+            UnityPlayer.Press(cut.h);
+            UnityPlayer.Press(cut.v);
+            UnityPlayer.RunFrame();
+            UnityPlayer.Release(cut.h);
+            UnityPlayer.Release(cut.v);
+            Assert.True(UnityPlayer.RunUntil(Dungeon.Ready, 10f));
+            Assert.Equal(cut.c, Dungeon.Unit.GridPosition);
         }
     }
 

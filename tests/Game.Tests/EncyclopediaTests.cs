@@ -49,6 +49,7 @@ public class EncyclopediaTests
             UseItemParameter unknown = items.UseItems.First(x => x.Name != found.Name);
             var record = new PlayRecord(items, Host.Assets.Load<EnemyData>("EnemyData"));
             record.UpdateDiscovered(PlayRecord.DiscoveredItemName.Item, found.ID);
+            record.DiscoveredItem.Remove(unknown.ID); // a save from before that item existed
             record.SaveDiscovered();
 
             OpenPanel(3);
