@@ -1775,14 +1775,15 @@ public class GameMain : GameLoop
                 
                 Vector2Int targetPos;
                 int id;
-                // Tiles are drawn at random until Place succeeds. If no tile in TargetArea can be
-                // used, this loop never ends.
+                // Tiles are drawn at random until Place succeeds. A tile that can't be used is
+                // dropped; once none is left, the target stays where it was.
                 do
                 {
                     id = UnityEngine.Random.Range(0, 
                         mapSearcher.TargetArea.Count);
                     targetPos = mapSearcher.TargetArea[id];
-                } while (!target.Place((Vector3Int)targetPos));
+                } while (!target.Place((Vector3Int)targetPos)
+                    && mapSearcher.TargetArea.Remove(targetPos) && mapSearcher.TargetArea.Count > 0);
 
                 yield return new WaitForSecondsRealtime(0.2f);
                 
