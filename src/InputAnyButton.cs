@@ -239,6 +239,20 @@ public class InputAnyButton : MonoBehaviour
 
     }
 
+    /// <summary>
+    /// A wait cut off by deactivation (the menu closed) gives mouse input and the toggle back;
+    /// at quit the EventSystem may be gone already, and with it the input module.
+    /// </summary>
+    private void OnDisable()
+    {
+        var toggle = gameObject.GetComponent<Toggle>();
+        if (toggle.interactable || EventSystem.current == null)
+            return;
+        InputActionUtility.EnableMouse();
+        toggle.isOn = false;
+        toggle.interactable = true;
+    }
+
     public void StartInputAnyKeyWaitEvent()
     {
         StartCoroutine(InputAnyKeyWait());
@@ -250,7 +264,8 @@ public class InputAnyButton : MonoBehaviour
         // the new binding.
         yield return null;
 
-        // Mouse input is off during the wait; it is only turned back on after the loop ends.
+        // Mouse input is off during the wait; it is turned back on after the loop ends, or in
+        // OnDisable when the wait is cut off.
         InputActionUtility.DisablMouse();
         bool isOverrideApplyState = false;
         var keyStr ="";

@@ -2,7 +2,9 @@ using System.IO;
 using Newtonsoft.Json.Linq;
 using TMPro;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.UI;
 using Xunit;
 using static EncyclopediaTests;
 
@@ -55,6 +57,13 @@ public class ConfigTests
             Assert.Equal("<Keyboard>/k", pose.bindings[0].overridePath);
             Keys("l");
             Assert.Equal("L", Label("KeyBordPage", "Pose"));
+
+            // A wait cut off by leaving the tab (its Cancel entry's call) gives the mouse and the button back.
+            Keys("enter");
+            ((GameConfig)GameLoop.Instance).SelectTabContentsBack();
+            Keys("upArrow", "upArrow", "enter", "enter", "j");
+            Assert.Equal("J", Label("KeyBordPage", "Pose"));
+            Assert.NotNull(((InputSystemUIInputModule)EventSystem.current.currentInputModule).leftClick);
             Assert.Empty(UnityPlayer.Errors);
         }
     }
