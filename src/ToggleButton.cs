@@ -11,7 +11,7 @@ public class ToggleButton : MonoBehaviour
     {
         toggle = GetComponent<Toggle>();
         toggle.onValueChanged.AddListener(OnValueChanged);
-        _isOn = false;
+        _isOn = toggle.isOn;
     }
 
     /// <summary>
@@ -40,7 +40,7 @@ public class ToggleButton : MonoBehaviour
             // empty.
             toggle.isOn = true;
         }
-        _isOn = isOn;
+        _isOn = toggle.isOn;
     }
 
 }

@@ -4,7 +4,9 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.InputSystem;
+using UnityEngine.InputSystem.LowLevel;
 using UnityEngine.InputSystem.UI;
+using UnityEngine.UI;
 using Xunit;
 using static EncyclopediaTests;
 
@@ -64,6 +66,30 @@ public class ConfigTests
             Keys("upArrow", "upArrow", "enter", "enter", "j");
             Assert.Equal("J", Label("KeyBordPage", "Pose"));
             Assert.NotNull(((InputSystemUIInputModule)EventSystem.current.currentInputModule).leftClick);
+            Assert.Empty(UnityPlayer.Errors);
+        }
+    }
+
+    // ToggleButton keeps the last toggle of a switch-off group on: one that starts on, and again once forced back on.
+    [Fact]
+    public void AToggleButtonKeepsItsGroupsLastToggleOn()
+    {
+        UnityPlayer.Reset();
+        using (new TempDataPath())
+        {
+            Host.Program.Boot("TitleScene");
+            ToggleGroup group = new GameObject("Group").AddComponent<ToggleGroup>();
+            group.allowSwitchOff = true;
+            Toggle toggle = new GameObject("Toggle").AddComponent<Toggle>();
+            toggle.group = group;
+            toggle.isOn = true;
+            toggle.gameObject.AddComponent<ToggleButton>();
+            UnityPlayer.RunFrame();
+            for (int i = 0; i < 2; i++)
+            {
+                InputFeed.Click(toggle.gameObject);
+                Assert.True(toggle.isOn);
+            }
             Assert.Empty(UnityPlayer.Errors);
         }
     }
