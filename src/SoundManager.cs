@@ -277,12 +277,12 @@ public class SoundManager : SingletonDontDestroy<SoundManager>
         if (BgmAudioSource.isPlaying)
         {
             PauseBGM();
-            // The BGM is paused for the clip length, but WaitCoroutine divides its wait by 60, so
-            // a 3-second clip waits only 0.05 s.
-            StartCoroutine(WaitCoroutine(track.AudioClip.length, () =>
+            // The BGM is paused for the clip length; WaitCoroutine counts in sixtieths of a
+            // second.
+            StartCoroutine(WaitCoroutine(track.AudioClip.length * 60f, () =>
             {
-                // Resumes only if isPlaying reads true, and a paused source reports false.
-                if (BgmAudioSource.isPlaying)
+                // Resumes while the source is still paused; one restarted meanwhile plays on.
+                if (!BgmAudioSource.isPlaying)
                     UnPauseBGM();
             }));
         }
@@ -294,18 +294,17 @@ public class SoundManager : SingletonDontDestroy<SoundManager>
             return;
 
         SoundTrack track = SoundData.METracks.Find(x => x.Name == name);
-        if (track == null)
+        if (track == null || !track.AudioClip)
             return;
 
         StopSE();
-        // Unlike the numbered version, a track without a clip is not filtered out here.
         MeAudioSource.PlayOneShot(track.AudioClip, MasterVolume * track.Volume);
         if (BgmAudioSource.isPlaying)
         {
             PauseBGM();
-            StartCoroutine(WaitCoroutine(track.AudioClip.length, () =>
+            StartCoroutine(WaitCoroutine(track.AudioClip.length * 60f, () =>
             {
-                if (BgmAudioSource.isPlaying)
+                if (!BgmAudioSource.isPlaying)
                     UnPauseBGM();
             }));
         }

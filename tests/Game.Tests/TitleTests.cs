@@ -34,4 +34,24 @@ public class TitleTests
             Assert.Empty(UnityPlayer.Errors);
         }
     }
+
+    // A jingle pauses the title's music for its length (2 s), then the music plays on.
+    [Fact]
+    public void AJinglePausesTheMusicForItsLength()
+    {
+        UnityPlayer.Reset();
+        using (new TempDataPath())
+        {
+            Host.Program.Boot("TitleScene");
+            UnityPlayer.Run(0.5f);
+            SoundManager sound = SoundManager.Instance;
+            Assert.True(sound.IsPlayingBGM());
+            sound.PlayME("クリア");
+            UnityPlayer.Run(1.5f);
+            Assert.False(sound.IsPlayingBGM());
+            UnityPlayer.Run(1f);
+            Assert.True(sound.IsPlayingBGM());
+            Assert.Empty(UnityPlayer.Errors);
+        }
+    }
 }
