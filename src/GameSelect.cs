@@ -125,8 +125,9 @@ public class GameSelect : GameLoop
                 
                 case MenuPhase.Main:
                     // The selected object is looked up by name, so the button GameObjects must
-                    // keep the names SelectButton1 to SelectButton4.
-                    if (InputSystem.actions.FindAction("UI/Submit").WasPressedThisFrame()) {
+                    // keep the names SelectButton1 to SelectButton4. With nothing selected, Submit
+                    // does nothing.
+                    if (InputSystem.actions.FindAction("UI/Submit").WasPressedThisFrame() && EventSystem.current.currentSelectedGameObject) {
                         GameObject obj = EventSystem.current.currentSelectedGameObject;
                         nextSceneName = "";
                         switch (obj.name){

@@ -1,5 +1,6 @@
 using Game.Data;
 using UnityEngine;
+using UnityEngine.InputSystem.LowLevel;
 using Xunit;
 
 public class SelectTests
@@ -81,6 +82,15 @@ public class SelectTests
             UnityPlayer.Tap("downArrow");
             Assert.Equal("SelectButton3", Menus.Selected);
             Assert.Equal("みつけた アイテムや\n\nモンスターを みます", Menus.Text(Menu + "MassagePanel/Text"));
+
+            // A click on empty space clears the selection: Submit then does nothing, and a clicked button still opens.
+            InputFeed.Click(GameObject.Find(Menu + "MassagePanel"));
+            UnityPlayer.Tap("enter");
+            UnityPlayer.Run(0.5f);
+            Assert.Null(Menus.Selected);
+            InputFeed.Click(GameObject.Find(Menu + "MenuPanel/SelectButton3"));
+            UnityPlayer.Tap("enter");
+            Assert.True(Menus.WaitForPanel<GameEncyclopedia>());
             Assert.Empty(UnityPlayer.Errors);
         }
     }
