@@ -49,6 +49,9 @@ public class ConfirmDialogTL : ConfirmDialog {
         if (IsOpen || IsAnimation)
             return;
 
+        // Each opening counts down from five again.
+        TimeCount = 5;
+        textTime.text = TimeCount.ToString("0");
         gameObject.SetActive(true);
 
         // アニメーションオブジェクトがあったら

@@ -58,13 +58,17 @@ public class TimeLimitSelectButton : MonoBehaviour
         inputActions.Disable();
     }
 
+    private void OnDestroy()
+    {
+        inputActions.Dispose();
+    }
+
     void Start()
     {
         selectedObject = null;
         EventSystem.current.SetSelectedGameObject(firstSelect);
 
-        // Countdown always starts from 5 seconds, and Start runs only once, so a reopened object
-        // keeps the count it reached.
+        // Countdown always starts from 5 seconds; Open sets it again for each reopening.
         _timeCount = 5;
         textTime.text = _timeCount.ToString("0");
     }
@@ -85,6 +89,8 @@ public class TimeLimitSelectButton : MonoBehaviour
         // Ignores calls while already open or mid-fade so coroutines do not stack.
         if (IsOpen || IsAnimation) return;
 
+        _timeCount = 5;
+        textTime.text = _timeCount.ToString("0");
         gameObject.SetActive(true);
         animator.SetBool("Open", true);
         StartCoroutine(WaitAnimation("FadeIn", () => {

@@ -174,6 +174,36 @@ public class DungeonBattleTests
         }
     }
 
+    // A timed window opened again (the continue's ConfirmDialogTL, a TimeLimitSelectButton) counts down from 5 again.
+    [Fact]
+    public void ATimedWindowOpenedAgainCountsFromFive()
+    {
+        UnityPlayer.Reset();
+        using (new TempDataPath())
+        {
+            Host.Program.Boot("SelectScene");
+            Assert.True(Menus.WaitForPanel<GameSelect>());
+            GameObject prefab = (GameObject)Host.Build.Get(WindowManager.Instance, "prefabConfirmTL");
+            ConfirmDialogTL confirm = Object.Instantiate(prefab, GameObject.Find("Canvas").transform).GetComponent<ConfirmDialogTL>();
+            GameObject obj = new GameObject("TimeLimit", typeof(Animator));
+            obj.GetComponent<Animator>().runtimeAnimatorController = prefab.GetComponent<Animator>().runtimeAnimatorController;
+            TMPro.TMP_Text text = Host.Build.Text("TextTime", obj.transform);
+            TimeLimitSelectButton timeLimit = obj.AddComponent<TimeLimitSelectButton>();
+
+            foreach (var (open, window, time) in new (System.Action, GameObject, TMPro.TMP_Text)[] { (confirm.Open, confirm.gameObject, confirm.TextTime), (timeLimit.Open, obj, text) })
+            {
+                open();
+                UnityPlayer.Run(7f);
+                Assert.False(window.activeSelf);
+                open();
+                UnityPlayer.Run(1.3f);
+                Assert.Equal("4", time.text);
+                Assert.True(window.activeSelf);
+            }
+            Assert.Empty(UnityPlayer.Errors);
+        }
+    }
+
     const string Dialog = "Canvas/ConfirmDialogTL(Clone)";
 
     /// <summary>The player at 1 HP beside a ゴーレム waits a turn; the game runs until the continue or the result shows.</summary>
