@@ -62,12 +62,15 @@ public class AlertDialog : WindowBase
         // non-clickable when closing is disabled.
         FirstSelected = frameButton;
         frameButton.GetComponent<Button>().interactable = !_hasCloseButton;
+        // Once hidden, the panel has already lost the close button's height.
+        if (!closeButton.activeSelf)
+            return;
         closeButton.SetActive(false);
         
         RectTransform rt = closeButton.GetComponent<RectTransform>();
         float closeButtonHeight = rt.rect.height;
         // Needs a child named "AlertPanel"; the panel loses the close button's height, e.g. 300 −
-        // 60 = 240. Calling this twice shrinks it twice.
+        // 60 = 240.
         rt = transform.Find("AlertPanel").GetComponent<RectTransform>();
         rt.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, rt.rect.height - closeButtonHeight);
         

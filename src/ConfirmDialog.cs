@@ -61,9 +61,8 @@ public class ConfirmDialog : WindowBase {
         yield return base.CloseWaitCoroutine();
 
         SetButtonsInteractable(true);
-        // Yields true only when the selected object is named exactly "Button1"; a null selection
-        // throws here.
-        if (selectedObject.name == "Button1")
+        // Yields true only when the selected object is the first button.
+        if (selectedObject == button1)
         {
             yield return true;
         }

@@ -136,7 +136,7 @@ public class PageContentsChanger<TView, TKind> : ContentsChanger<TView, TKind>
             if (activeIndex == 0)
             {
                 backButton.gameObject.SetActive(false);
-                nextButton.gameObject.SetActive(true);
+                nextButton.gameObject.SetActive(Contents.Count > 1);
             }
             else if (activeIndex == Contents.Count - 1)
             {

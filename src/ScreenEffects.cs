@@ -87,9 +87,8 @@ public class ScreenEffects : MonoBehaviour
     public void DestroyImage(Image image)
     {
         _images.Remove(image);
-        // This destroys the Image component only; the GameObject created in AddImage stays in the
-        // scene.
-        Destroy(image);
+        // Destroys the GameObject created in AddImage, with its Image.
+        Destroy(image.gameObject);
     }
 
     //コルーチンは以下の関数を使って呼び出す ------------------------↓

@@ -19,7 +19,7 @@ public class ToggleButtonGroup : MonoBehaviour
         foreach (Toggle tg in toggleGroup.GetComponentsInChildren<Toggle>())
         {
             // Leaves out a Toggle on the same object, so list indices count child toggles only.
-            if (tg != toggleGroup)
+            if (tg.gameObject != toggleGroup.gameObject)
                 toggles.Add(tg);
         }
         return toggles;
