@@ -142,6 +142,9 @@ public class SelectButton : MonoBehaviour
         
         if (!IsOpen || IsAnimation) return;
 
+        SingletonDontDestroy<SoundManager>.Instance.PlaySE("セレクト1");
+
+
         animator.SetBool("Open", false);
         SingletonDontDestroy<SoundManager>.Instance.PlaySE("セレクト1");
 
