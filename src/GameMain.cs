@@ -2466,19 +2466,19 @@ public class GameMain : GameLoop
                 candidateIDs.Add(data.ID);
         }
 
-        var spopsupport = -1;
+        var supportID = -1;
 
         // 確定系
         if (UnityEngine.Random.Range(0, 100) < 25)
-            spopsupport = candidateIDs[candidateIDs.Count - 1];
+            supportID = candidateIDs[candidateIDs.Count - 1];
         else
-            spopsupport = candidateIDs[UnityEngine.Random.Range(
+            supportID = candidateIDs[UnityEngine.Random.Range(
                     0, candidateIDs.Count - 1)];
         // The ID is saved before the item is given, so quitting during this scene repeats the
         // grant when the run is resumed.
-        _restartData.continueSupportID = supportData[spopsupport].ID;
+        _restartData.continueSupportID = supportData[supportID].ID;
         
-        var giveItemTag = supportData[spopsupport].giveItem;
+        var giveItemTag = supportData[supportID].giveItem;
         var item = Item.Create(giveItemTag.Category, giveItemTag.ID);
         
         // アクター生成
@@ -2492,7 +2492,7 @@ public class GameMain : GameLoop
         // 移動スピードを変更する
         
         support.Animator.runtimeAnimatorController = 
-            supportData[spopsupport].AnimatorOVController;
+            supportData[supportID].AnimatorOVController;
         
         var spriteRenderer = support.GetComponent<SpriteRenderer>();
         spriteRenderer.sortingLayerName = "Player";
@@ -2909,14 +2909,14 @@ public class GameMain : GameLoop
     public void RestartCotinueEvent()
     {
         // リスタートデータ中の番号をピックアップ
-        int spopsupport = _restartData.continueSupportID;
+        int supportID = _restartData.continueSupportID;
         
         var item = Item.Create(
-            supportData[spopsupport].giveItem.Category, 
-            supportData[spopsupport].giveItem.ID);
+            supportData[supportID].giveItem.Category, 
+            supportData[supportID].giveItem.ID);
         player.Unit.GainItem(item);
         
-        var giveItemTag = supportData[spopsupport].giveItem;
+        var giveItemTag = supportData[supportID].giveItem;
         if (giveItemTag.Category == ItemCategory.UseItem
             && ItemData.GetUseItem(giveItemTag.ID).Category 
             == UseItemCategory.JobBox)
