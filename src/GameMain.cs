@@ -1420,7 +1420,7 @@ public class GameMain : GameLoop
                 // Instant items are used up in another place, so only items that stay in the
                 // inventory are consumed here.
                 if(itemParam.Type != ItemType.Instant)
-                    ((PlayCharacter) player.Unit).ConsumeUseItem();
+                    player.Unit.ConsumeUseItem();
             }
         }
         
@@ -2297,7 +2297,7 @@ public class GameMain : GameLoop
         if (TreasureBox.Item.GetType() == typeof(UseItem) && 
             ((UseItemParameter)TreasureBox.Item.BaseParameter).Type != 
             ItemType.Instant && 
-            !((PlayCharacter)player.Unit).IsUseItemEmpty())
+            !player.Unit.IsUseItemEmpty())
         {
             WindowManager.instance.BattleLogShow("アイテムがいっぱいだ!");
 
@@ -2318,7 +2318,7 @@ public class GameMain : GameLoop
         // 入手演出 + ポップアップ再生
         yield return new WaitForSeconds(1.2f);
 
-        var playCharacter = (PlayCharacter)player.Unit;
+        var playCharacter = player.Unit;
         
         // アイテムを入手
         if (TreasureBox.Item.GetType() == typeof(WeaponItem))
@@ -2536,7 +2536,7 @@ public class GameMain : GameLoop
     /// </summary>
     private IEnumerator ConfirmUseItem()
     {
-        var pc = (PlayCharacter) player.Unit;
+        var pc = player.Unit;
         var item = (UseItem)pc.SelectItem();
 
         if (item == null)
