@@ -712,7 +712,7 @@ public class GameMain : GameLoop
             _hasLastFloorEvent = true;
             
             // モチモチのかねを手放す
-            for (int index = 1; index < 4; index++)
+            for (int index = 1; index < player.Unit.Inventory.Length; index++)
             {
                 var item = player.Unit.Inventory[index];
                 if (item != null && item.BaseParameter.ID == 4)
@@ -859,7 +859,7 @@ public class GameMain : GameLoop
             UpdateStateTurn(GamePhases.FloorEnd);
             
             // ターンアイテム削除
-            for (var index = 1; index < 4; index++)
+            for (var index = 1; index < player.Unit.Inventory.Length; index++)
             {
                 var item = player.Unit.Inventory[index];
                 if (item == null) continue;
@@ -1573,7 +1573,7 @@ public class GameMain : GameLoop
                 {
                     // The first use item with a LethalDamage active skill is used up and the hit
                     // is cancelled. It is one item for each hit.
-                    for (int i = 1; i < 4; ++i)
+                    for (int i = 1; i < ((PlayCharacter) target).Inventory.Length; ++i)
                     {
                         if (((PlayCharacter) target).Inventory[i] == null)
                             continue;
@@ -2691,7 +2691,7 @@ public class GameMain : GameLoop
             if (subject.GetType() == typeof(PlayCharacter))
             {
                 // 復活アイテムがあるかどうか
-                for (var i = 1; i < 4; ++i)
+                for (var i = 1; i < ((PlayCharacter) subject).Inventory.Length; ++i)
                 {
                     var item = ((PlayCharacter) subject).Inventory[i];
                     if (item == null)
