@@ -405,7 +405,7 @@ public class Battler : Actor, IDamageable, IRecoveryable
     {
         frontActor = GetFrontActor(direct);
 
-        if (frontActor != null && ((Actor)frontActor).GetType()== typeof(TreasureBox))
+        if (frontActor != null && frontActor.GetType()== typeof(TreasureBox))
         {
             return true;
         }
@@ -415,7 +415,7 @@ public class Battler : Actor, IDamageable, IRecoveryable
     {
         frontActor = GetFrontActor(direct);
 
-        if (frontActor != null && ((Actor)frontActor).GetType() == typeof(Statue))
+        if (frontActor != null && frontActor.GetType() == typeof(Statue))
         {
             return true;
         }
@@ -668,7 +668,7 @@ public class Battler : Actor, IDamageable, IRecoveryable
                 return true;
             }
             Actor actor = GetFrontActor(GetDirection(direct));
-            if (actor && ((Actor)actor).GetType() == typeof(Enemy))
+            if (actor && actor.GetType() == typeof(Enemy))
             {
                 SpriteDirect = GetDirection(direct);
                 Command = BattleCommand.Action;
