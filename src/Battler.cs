@@ -201,19 +201,19 @@ public class Battler : Actor, IDamageable, IRecoveryable
     }
     public virtual System.Collections.Generic.List<PassiveEffect> AllPassives()
     {
-        var effect = new System.Collections.Generic.List<PassiveEffect>();
+        var passives = new System.Collections.Generic.List<PassiveEffect>();
         // Slot 0 is skipped, so only states from the data add passives.
         for(int i=1;i<_states.Length;i++)
         {
             if(_states[i].IsValid)
             {
-                foreach(var state in stateData[i].Passives)
+                foreach(var passive in stateData[i].Passives)
                 {
-                    effect.Add(state);
+                    passives.Add(passive);
                 }
             }
         }
-        return effect;
+        return passives;
     }
     public System.Collections.Generic.List<PassiveEffect> Passives(PassiveEffectType type)
     {
@@ -588,12 +588,12 @@ public class Battler : Actor, IDamageable, IRecoveryable
             select[target] = tmp;
         }
         // 移動するまでループ
-        foreach (int tmp in select)
+        foreach (int direct in select)
         {
-            Vector2 dirVec = (Vector2)GetDirection((Direct)tmp);
+            Vector2 dirVec = (Vector2)GetDirection((Direct)direct);
             if (GridMove(dirVec))
             {
-                SpriteDirect = (Direct)tmp;
+                SpriteDirect = (Direct)direct;
 
                 CommandState = CommandStates.Esecution;
                 return true;
