@@ -459,11 +459,11 @@ public class GameAction
                     }
 
                     // Picks a slot from 0 to Count-1; DiscardItem takes a 1-based index, hence 1 +
-                    // num.
-                    int num = Random.Range(0, inventory.Count);
+                    // slot.
+                    int slot = Random.Range(0, inventory.Count);
 
-                    Game.Data.Item item = (Game.Data.Item)inventory[num];
-                    (target as PlayCharacter).DiscardItem(1 + num);
+                    Game.Data.Item item = (Game.Data.Item)inventory[slot];
+                    (target as PlayCharacter).DiscardItem(1 + slot);
                     result.IsItemStolen = true;
 
                     // フィールド上に宝箱があれば中に入れる
@@ -623,10 +623,10 @@ public class GameAction
 
             int[] targetDirects = new int[3] { direction[(mark + 1) % 4], direction[(direction.Length + mark - 1) % 4], direction[(mark + 2) % 4] };
 
-            foreach (var num in targetDirects)
+            foreach (var direct in targetDirects)
             {
                 // Leaves _effectDirect at the last direction tried, even when nothing is found.
-                _effectDirect = (Direct)num;
+                _effectDirect = (Direct)direct;
                 targets = SerachRangeTarget(rangeParam);
 
                 if (targets.Count > 0)
