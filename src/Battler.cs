@@ -578,7 +578,7 @@ public class Battler : Actor, IDamageable, IRecoveryable
         // 選択方向の要素番号取得
         int index = System.Array.IndexOf(array, (int)SpriteDirect);
         // 選択方向、左右、反対方向の4列
-        var select = new int[] { array[index], array[(index + 1) % 4], array[(array.Length + index - 1) % 4], array[(index + 2) % 4] };
+        var select = new int[] { array[index], array[(index + 1) % array.Length], array[(array.Length + index - 1) % array.Length], array[(index + 2) % array.Length] };
         // シャッフル
         for (int i = 0; i < select.Length - 1; i++)
         {
@@ -706,9 +706,9 @@ public class Battler : Actor, IDamageable, IRecoveryable
         int index = System.Array.IndexOf(array, (int)SpriteDirect);
         // 選択方向、左右、反対方向の4列
         var select = new int[] { array[index],
-            array[(index + 1) % 4],
-            array[(array.Length + index - 1) % 4],
-            array[(index + 2) % 4] };
+            array[(index + 1) % array.Length],
+            array[(array.Length + index - 1) % array.Length],
+            array[(index + 2) % array.Length] };
         Actor actor = null;
         foreach (var direct in select)
         {

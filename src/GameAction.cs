@@ -618,10 +618,10 @@ public class GameAction
         if (subject.GetType() == typeof(Enemy))
         {
             // 正面に対象がいなければ、他の3方向に向きを変えて探す
-            int[] direction = new int[4] { 2, 4, 8, 6 };
+            int[] direction = new int[4] { (int)Direct.Down, (int)Direct.Left, (int)Direct.Up, (int)Direct.Right };
             int mark = System.Array.IndexOf(direction, (int)subject.SpriteDirect);
 
-            int[] targetDirects = new int[3] { direction[(mark + 1) % 4], direction[(direction.Length + mark - 1) % 4], direction[(mark + 2) % 4] };
+            int[] targetDirects = new int[3] { direction[(mark + 1) % direction.Length], direction[(direction.Length + mark - 1) % direction.Length], direction[(mark + 2) % direction.Length] };
 
             foreach (var direct in targetDirects)
             {
