@@ -790,10 +790,10 @@ public class Actor : MonoBehaviour
     // 指定座標がスペース分を含めて自身と衝突しているかをチェック
     private bool CheckSpaceCollision(Vector3Int pos, int space)
     {
-        Vector3Int temp = GridPosition;
+        Vector3Int center = GridPosition;
         // Covers a square of side 2×space+1 around this piece: space 1 blocks the 3×3 block of
         // cells centred on it.
-        if ((temp.x - space <= pos.x && pos.x <= temp.x + space) && (temp.y + space >= pos.y && pos.y >= temp.y - space))
+        if ((center.x - space <= pos.x && pos.x <= center.x + space) && (center.y + space >= pos.y && pos.y >= center.y - space))
         {
             return true;
         }
