@@ -179,7 +179,7 @@ public class EnemyManager : MonoBehaviour
             if (isRandom)
             {
                 // Each NotIncidenceEnemy passive's Value is an enemy ID left out of the draw.
-                List<PassiveEffect> passives = ((PlayCharacter)player.Unit).Passives(PassiveEffectType.NotIncidenceEnemy);
+                List<PassiveEffect> passives = player.Unit.Passives(PassiveEffectType.NotIncidenceEnemy);
                 if (passives.Count >= 1)
                 {
                     List<int> ids = new List<int>();
