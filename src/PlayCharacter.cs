@@ -416,8 +416,7 @@ public class PlayCharacter : Battler
         PlayCharacterSaveData playerData = (PlayCharacterSaveData)saveData;
         if(playerData.wepInventory != null)
         {
-            Item weapon = new WeaponItem(playerData.wepInventory);
-            SetItem((WeaponItem)weapon);
+            SetItem(new WeaponItem(playerData.wepInventory));
         }
 
         // Inventory.Length - 1 is the number of use-item slots; save slot i maps to inventory
@@ -426,8 +425,7 @@ public class PlayCharacter : Battler
         {
             if(playerData.useInventory[i] != null)
             {
-                Item item = new UseItem(playerData.useInventory[i].id);
-                SetItem((UseItem)item, i);
+                SetItem(new UseItem(playerData.useInventory[i].id), i);
             }
         }
 
