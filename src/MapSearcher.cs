@@ -405,12 +405,12 @@ public class MapSearcher
 
             getDirecton *= minRange;
 
-            var A = new Vector2Int(
+            var nextPosition = new Vector2Int(
             startPosition.x + getDirecton.x,
             startPosition.y + getDirecton.y
             );
 
-            MakeAreaAroundRecursion(A, (Direct)direct, 1 + (maxRange - minRange), ignoreWall);
+            MakeAreaAroundRecursion(nextPosition, (Direct)direct, 1 + (maxRange - minRange), ignoreWall);
         }
 
     }
@@ -455,12 +455,12 @@ public class MapSearcher
         {
             var getDirecton = Actor.GetDirection((Direct)d);
 
-            var A = new Vector2Int(
+            var nextPosition = new Vector2Int(
             checkPosition.x + getDirecton.x,
             checkPosition.y + getDirecton.y
             );
 
-            MakeAreaAroundRecursion(A, (Direct)d, count - 1, ignoreWall);
+            MakeAreaAroundRecursion(nextPosition, (Direct)d, count - 1, ignoreWall);
         }
     }
 
