@@ -288,7 +288,7 @@ public class PlayCharacter : Battler
         }
 
         //背後霊のパッシブ
-        for(int i = 1; i < 4; ++i)
+        for(int i = 1; i < Inventory.Length; ++i)
         {
             if(Inventory[i] != null)
             {
@@ -506,7 +506,7 @@ public class PlayCharacter : Battler
             // turns it into a miss, and the item is not consumed here.
             if(HP - damage <= 0)
             {
-                for(int i = 1; i < 4; ++i)
+                for(int i = 1; i < Inventory.Length; ++i)
                 {
                     if((UseItem)Inventory[i] != null)
                     {
@@ -615,7 +615,7 @@ public class PlayCharacter : Battler
     //アイテムを所持している場所が無ければfalse
     private bool SetItem(UseItem item)
     {
-        for(int i = 1; i < 4; ++i)
+        for(int i = 1; i < Inventory.Length; ++i)
         {
             if(Inventory[i] == null)
             {
@@ -705,7 +705,7 @@ public class PlayCharacter : Battler
 
     private bool SetUseItem(int id)
     {
-        for(int i = 1; i < 4; ++i)
+        for(int i = 1; i < Inventory.Length; ++i)
         {
             if(Inventory[i] == null)
             {
