@@ -61,71 +61,71 @@ namespace Game.Data {
         /// with BasePowerUp 3 gives "こうげきすると ATK+3".
         /// </summary>
         public string GetMessage() {
-            string bodyMessage="";
             string startMessage="";
+            string bodyMessage="";
             // Triggers other than Attack and KnockDown get no prefix.
             if(_trigger == PassiveEffectTrigger.Attack){
-                bodyMessage = "こうげきすると ";
+                startMessage = "こうげきすると ";
             }else if(_trigger == PassiveEffectTrigger.KnockDown) {
-                bodyMessage = "テキをたおすと ";
+                startMessage = "テキをたおすと ";
             }
-            // Types not listed here leave startMessage empty, so only the trigger prefix, or
+            // Types not listed here leave bodyMessage empty, so only the trigger prefix, or
             // nothing, is shown.
             switch (_type) {
                 case PassiveEffectType.BasePowerUp:
-                    startMessage = "ATK+" + _value.ToString();
+                    bodyMessage = "ATK+" + _value.ToString();
                     break;
                 case PassiveEffectType.BasePowerDown:
-                    startMessage = "ATK-" + _value.ToString();
+                    bodyMessage = "ATK-" + _value.ToString();
                     break;
                 case PassiveEffectType.BaseDurabilityUp:
-                    startMessage = "DCY+" + _value.ToString();
+                    bodyMessage = "DCY+" + _value.ToString();
                     break;
                 case PassiveEffectType.DamageRate:
                     // Rates print the raw integer followed by "ばい", e.g. 2 gives "こうげき2ばい".
-                    startMessage = "こうげき" + _value.ToString()+"ばい";
+                    bodyMessage = "こうげき" + _value.ToString()+"ばい";
                     break;
                 case PassiveEffectType.RecoveryRate:
-                    startMessage = "かいふく" + _value.ToString()+"ばい";
+                    bodyMessage = "かいふく" + _value.ToString()+"ばい";
                     break;
                 case PassiveEffectType.Regenerate:
-                    startMessage = "HP+" + _value.ToString();
+                    bodyMessage = "HP+" + _value.ToString();
                     break;
                 case PassiveEffectType.RecoilDamage:
-                    startMessage = "HP-" + _value.ToString();
+                    bodyMessage = "HP-" + _value.ToString();
                     break;
                 case PassiveEffectType.RandomDirection:
-                    startMessage = "いどうするほうこうがランダム";
+                    bodyMessage = "いどうするほうこうがランダム";
                     break;
                 case PassiveEffectType.SensedTrap:
-                    startMessage = "トラップをかんち";
+                    bodyMessage = "トラップをかんち";
                     break;
                 case PassiveEffectType.SensedStairs:
-                    startMessage = "かいだんをかんち";
+                    bodyMessage = "かいだんをかんち";
                     break;
                 case PassiveEffectType.FiexdPower:
-                    startMessage = "ATK=" + _value.ToString();
+                    bodyMessage = "ATK=" + _value.ToString();
                     break;
                 case PassiveEffectType.FiexdDurability:
-                    startMessage = "DCY=" + _value.ToString();
+                    bodyMessage = "DCY=" + _value.ToString();
                     break;
                 case PassiveEffectType.EquipDurabilityUp:
-                    startMessage = "DCY+" + _value.ToString();
+                    bodyMessage = "DCY+" + _value.ToString();
                     break;
                 // Shown as an attack loss even though the type name mentions durability; the label
                 // follows this case, not the name.
                 case PassiveEffectType.DurabirityInsteadConsumePower:
-                    startMessage = "ATK-" + _value.ToString();
+                    bodyMessage = "ATK-" + _value.ToString();
                     break;
                 case PassiveEffectType.DamageInsteadConsumeDurabirity:
-                    startMessage = "こうげきガード/DCY-" + _value.ToString();
+                    bodyMessage = "こうげきガード/DCY-" + _value.ToString();
                     break;
                 // This message ignores _value.
                 case PassiveEffectType.MaxHpUpExcessRecovery:
-                    startMessage = "さいだいHPがあがった";
+                    bodyMessage = "さいだいHPがあがった";
                     break;
             }
-            return bodyMessage + startMessage;
+            return startMessage + bodyMessage;
         }
     }
 
