@@ -13,14 +13,14 @@ namespace Game.Data {
         /// Entries must be sorted by Number rising. A floor below the first entry falls back to
         /// index 0; from the last Number up, the last entry is used.
         /// </summary>
-        public T GetTableParameter<T>(List<T> tableList, int numberNum) where T : ItemTableParameterBase {
+        public T GetTableParameter<T>(List<T> tableList, int floorNum) where T : ItemTableParameterBase {
 
             int index = 0;
-            if(numberNum >= tableList.Last().Number) {
+            if(floorNum >= tableList.Last().Number) {
                 index = tableList.Count - 1;
             } else {
                 for(int i = 0; i < tableList.Count; i++) {
-                    if(tableList[i].Number <= numberNum && numberNum < tableList[i + 1].Number) {
+                    if(tableList[i].Number <= floorNum && floorNum < tableList[i + 1].Number) {
                         index = i;
                         break;
                     }
