@@ -116,7 +116,7 @@ namespace Game.Data {
             // flagged category with a positive ratio, or 0, is picked.
             int raffleValue = UnityEngine.Random.Range(0, totalRatio);
             int[] raitos = GetRatioArray();
-            for (int i = 0; i < 5; i++) {
+            for (int i = 0; i < raitos.Length; i++) {
                 if (raffleCategory[i]) {
                     if (raffleValue < currentRatio + raitos[i]) {
                         return i;
@@ -136,7 +136,7 @@ namespace Game.Data {
             int totalRatio = GetRatios(raffleCategory);
             // All flagged categories tied at the lowest ratio get the bonus.
             bool[] lowestRaffleCategory = GetLowestRaffleCategory(raffleCategory, GetLowestRatio(raffleCategory));
-            for (int i = 0; i < 5; i++) {
+            for (int i = 0; i < lowestRaffleCategory.Length; i++) {
                 if (lowestRaffleCategory[i]) {
                     totalRatio += addLowestRatio;
                 }
@@ -146,7 +146,7 @@ namespace Game.Data {
             int currentRatio = 0;
             int raffleValue = UnityEngine.Random.Range(0, totalRatio);
             int[] raitos = GetRatioArray();
-            for (int i = 0; i < 5; i++) {
+            for (int i = 0; i < raitos.Length; i++) {
                 int tempRatio = raitos[i];
                 if (raffleCategory[i]) {
                     if (lowestRaffleCategory[i]) {
