@@ -168,9 +168,9 @@ public class PlayRecord
     {
         var saveData = new QuickSave();
         // When nothing is saved the current best score is kept unchanged.
-        if (saveData.TryRead(SAVE_FOLDER, BEST_SCORE_KEY, out int bestStep))
+        if (saveData.TryRead(SAVE_FOLDER, BEST_SCORE_KEY, out int bestScore))
         {
-            _bestScore = bestStep;
+            _bestScore = bestScore;
         }
     }
 
