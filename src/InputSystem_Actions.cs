@@ -8,8 +8,8 @@
 //     the code is regenerated.
 // </auto-generated>
 //------------------------------------------------------------------------------
-// (New file, not in the first commit: the class Unity generates from the project's .inputactions
-// asset, trimmed to the members the scripts use. See README for the keys.)
+// The class Unity generates from the project's .inputactions asset, trimmed to the members the
+// scripts use. See README for the keys.
 
 using System;
 using System.Collections;
