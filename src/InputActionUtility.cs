@@ -234,15 +234,15 @@ public static class InputActionUtility
 
         foreach (var button in InputActionUtility.XKeyCodeString)
         {
-            var button_control = Gamepad.current[button.Key] as ButtonControl;
+            var button_control = Gamepad.current[button.Key];
             if (button_control != null)
             {
                 // isPressed is true while a button is held, so this reports a held button every
                 // frame, not only on the press. Triggers also count once their value passes 0.05.
                 bool isButton = button_control is ButtonControl && (
-                                    (button_control as ButtonControl).wasPressedThisFrame
-                                    || (button_control as ButtonControl).isPressed
-                                    || (button_control as ButtonControl).ReadValue() > 0.05f
+                                    button_control.wasPressedThisFrame
+                                    || button_control.isPressed
+                                    || button_control.ReadValue() > 0.05f
                                     );
 
                 if (isButton)
