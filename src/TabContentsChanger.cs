@@ -95,8 +95,7 @@ public class TabContentsChanger<TView, TKind> : ContentsChanger<TView, TKind> wh
     {
         foreach (var ct in Contents)
         {
-            bool f = content.Kind.Equals(ct.Kind);
-            ct.IsSelect = f;
+            ct.IsSelect = content.Kind.Equals(ct.Kind);
         }
     }
 
