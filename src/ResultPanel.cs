@@ -26,7 +26,7 @@ public class ResultPanel : MonoBehaviour
     /// <param name="player">プレイヤークラス</param>
     public void MakeScore(Player player)
     {
-        var unit = (PlayCharacter)player.Unit;
+        var unit = player.Unit;
         //  スコア計算(獲得コイン数)
         _score = player.EarnedCoins;
     }
@@ -42,11 +42,11 @@ public class ResultPanel : MonoBehaviour
         //　リザルトコメント更新
         string playerName = player.Unit.BaseParameter.Name;
         string weaponName = "なし";
-        if(((PlayCharacter)player.Unit).EquipWeapon() != null)
+        if(player.Unit.EquipWeapon() != null)
         {
-            weaponName = ((PlayCharacter)player.Unit).EquipWeapon().BaseParameter.Name;
+            weaponName = player.Unit.EquipWeapon().BaseParameter.Name;
         }
-        var unit = (PlayCharacter)player.Unit;
+        var unit = player.Unit;
         var deathResult = player.Unit.Result;
         string commentText = "";
         // Death is checked before give-up, so a dead player is never reported as having given up.
