@@ -152,10 +152,10 @@ public class WindowManager : Singleton<WindowManager>
     public void BattleLogShow(string text, Vector2 position)
     {
         // The prefab must have a child named "Text" that carries a TextMeshProUGUI.
-        var retVal = Instantiate(prefabBattleLog, canvas.transform);
-        retVal.GetComponent<RectTransform>().anchoredPosition = position;
-        retVal.transform.SetParent(canvas.transform);
+        var battleLog = Instantiate(prefabBattleLog, canvas.transform);
+        battleLog.GetComponent<RectTransform>().anchoredPosition = position;
+        battleLog.transform.SetParent(canvas.transform);
         // 子オブジェクトの名前で取得
-        retVal.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = text;
+        battleLog.transform.Find("Text").GetComponent<TextMeshProUGUI>().text = text;
     }
 }
