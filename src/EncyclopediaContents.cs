@@ -160,9 +160,9 @@ public class EncyclopediaContents : Contents
                     break;
 
                 case GameEncyclopedia.TabContentsKind.Item:
-                    UseItemParameter item1 = itemData.GetUseItem(id);
-                    button.Icon.sprite = item1.Icon;
-                    button.Label.text = item1.Name;
+                    UseItemParameter useItem = itemData.GetUseItem(id);
+                    button.Icon.sprite = useItem.Icon;
+                    button.Label.text = useItem.Name;
                     break;
                 case GameEncyclopedia.TabContentsKind.Enemy:
                     EnemyParameter enemy = enemyData[id];
