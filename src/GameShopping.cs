@@ -131,11 +131,11 @@ public class GameShopping : GameLoop
             if (_shopItems[i].Stock){
                 shopItemButtons[i].ItemTag = _shopItems[i].ItemTag;
                 if (_shopItems[i].ItemTag.Category == ItemCategory.Weapon){
-                    WeaponItemParameter temp = itemData.GetWeaponItem(_shopItems[i].ItemTag.ID);
-                    shopItemButtons[i].SetItemImage(temp.Icon,temp.Price.ToString(),temp.Text);
+                    WeaponItemParameter weapon = itemData.GetWeaponItem(_shopItems[i].ItemTag.ID);
+                    shopItemButtons[i].SetItemImage(weapon.Icon,weapon.Price.ToString(),weapon.Text);
                 }else{
-                    UseItemParameter temp = itemData.GetUseItem(_shopItems[i].ItemTag.ID);
-                     shopItemButtons[i].SetItemImage(temp.Icon,temp.Price.ToString(),temp.Text);
+                    UseItemParameter useItem = itemData.GetUseItem(_shopItems[i].ItemTag.ID);
+                     shopItemButtons[i].SetItemImage(useItem.Icon,useItem.Price.ToString(),useItem.Text);
                 }
             }else{
                 // A null tag marks a sold-out slot, and BuyItemEvent ignores clicks on it.
