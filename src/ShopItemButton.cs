@@ -33,10 +33,10 @@ public class ShopItemButton : MonoBehaviour
         var button = GetComponent<ButtonEvent>();
         // Only the first line of the description becomes the message text, e.g. "Potion\nHeals 10"
         // shows "Potion".
-        var textLines = text.IndexOf("\n");
-        if(textLines != -1)
+        var newlineIndex = text.IndexOf("\n");
+        if(newlineIndex != -1)
         {
-            button.MessageShowEvent.InputText = text.Substring(0, textLines);
+            button.MessageShowEvent.InputText = text.Substring(0, newlineIndex);
         }
         else
         {
