@@ -128,9 +128,9 @@ public class GameSelect : GameLoop
                     // keep the names SelectButton1 to SelectButton4. With nothing selected, Submit
                     // does nothing.
                     if (InputSystem.actions.FindAction("UI/Submit").WasPressedThisFrame() && EventSystem.current.currentSelectedGameObject) {
-                        GameObject obj = EventSystem.current.currentSelectedGameObject;
+                        GameObject selected = EventSystem.current.currentSelectedGameObject;
                         nextSceneName = "";
-                        switch (obj.name){
+                        switch (selected.name){
                             case "SelectButton1":
                                 nextSceneName = "MainScene";
                                 break;
