@@ -210,11 +210,11 @@ public class StatusPanel : MonoBehaviour
         for (int i = 0; i < 3; i++)
         {
             // Slots are named Item01 to Item03, matching indices 0 to 2.
-            var obj = Status03.transform.Find("Item0" + (i + 1).ToString()).gameObject;
-            imageItems[i] = obj.transform.Find("ImageItem").gameObject.GetComponent<Image>();
+            var itemSlot = Status03.transform.Find("Item0" + (i + 1).ToString()).gameObject;
+            imageItems[i] = itemSlot.transform.Find("ImageItem").gameObject.GetComponent<Image>();
             // Item icons start hidden until an item is placed in the slot.
             imageItems[i].gameObject.SetActive(false);
-            buttonItems[i] = obj.GetComponent<Toggle>();
+            buttonItems[i] = itemSlot.GetComponent<Toggle>();
         }
 
         // 係中状態異常
