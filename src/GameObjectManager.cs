@@ -118,10 +118,10 @@ public class GameObjectManager : MonoBehaviour
                 // above zero. Zero, negative or no unit falls through to the plain draw.
                 if (player.Unit)
                 {
-                    int curseValue = ((PlayCharacter)player.Unit).LucK;
-                    if (curseValue > 0)
+                    int luck = ((PlayCharacter)player.Unit).LucK;
+                    if (luck > 0)
                     {
-                        itemParam = _itemTable.RafflePopItem(_itemTable, _itemCategoryRate, curseValue);
+                        itemParam = _itemTable.RafflePopItem(_itemTable, _itemCategoryRate, luck);
                     }
                 }
                 // This fallback also covers a luck-weighted draw that returned null, so the box
@@ -444,9 +444,9 @@ public class GameObjectManager : MonoBehaviour
         {
             restartData.AddActorSaveData(statue);
         }
-        foreach (var drmItem in _dropItems)
+        foreach (var dropItem in _dropItems)
         {
-            restartData.AddActorSaveData(drmItem);
+            restartData.AddActorSaveData(dropItem);
         }
     }
 
