@@ -239,8 +239,7 @@ public class GameObjectManager : MonoBehaviour
 
     public DropItem CreateDropItem(Item item)
     {
-        GameObjectType objectType = GameObjectType.DropItem;
-        DropItem clone = (DropItem)CreateClone(_dropItemPrefab, objectType.ToString());
+        DropItem clone = (DropItem)CreateClone(_dropItemPrefab, GameObjectType.DropItem.ToString());
         clone.Item = item;
         clone.Init();
         DropItems.Add(clone);
@@ -249,8 +248,7 @@ public class GameObjectManager : MonoBehaviour
 
     public Stairs CreateStairs()
     {
-        GameObjectType objectType = GameObjectType.Stairs;
-        Stairs clone = (Stairs)CreateClone(_stairsPrefab, objectType.ToString());
+        Stairs clone = (Stairs)CreateClone(_stairsPrefab, GameObjectType.Stairs.ToString());
         clone.Init();
         Staircases.Add(clone);
         return clone;
