@@ -33,8 +33,8 @@ public class GameTest : GameLoop
 
         {
             Camera camera = Camera.main;
-            Vector3 temp = actor.transform.position;
-            camera.transform.position = new Vector3(temp.x, temp.y, camera.transform.position.z);
+            Vector3 actorPosition = actor.transform.position;
+            camera.transform.position = new Vector3(actorPosition.x, actorPosition.y, camera.transform.position.z);
         }
         this._phase = Phase.Start;
 
@@ -47,8 +47,8 @@ public class GameTest : GameLoop
     /// </summary>
     void LateUpdate(){
         Camera camera = Camera.main;
-        Vector3 temp = actor.transform.position;
-        camera.transform.position = new Vector3(temp.x, temp.y, camera.transform.position.z);
+        Vector3 actorPosition = actor.transform.position;
+        camera.transform.position = new Vector3(actorPosition.x, actorPosition.y, camera.transform.position.z);
     }   
 
     
