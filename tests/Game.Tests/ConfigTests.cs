@@ -17,7 +17,7 @@ public class ConfigTests
         return GameObject.Find($"Canvas/ConfigPanel(Clone)/KeyConfigContents/{page}/{action}/Label").GetComponent<TMP_Text>().text;
     }
 
-    // C1: the OFF toggles mute BGM (and ME) and SE; ON unmutes.
+    // The OFF toggles mute BGM (and ME) and SE; ON unmutes.
     [Fact]
     public void C1_TheSoundTogglesMuteAndUnmute()
     {
@@ -36,7 +36,7 @@ public class ConfigTests
         }
     }
 
-    // C2: a new key is bound and shown on its button; a key another Player action uses is refused.
+    // A new key is bound and shown on its button; a key another Player action uses is refused.
     [Fact]
     public void C2_AKeyIsReboundAndAUsedOneRefused()
     {
@@ -94,7 +94,7 @@ public class ConfigTests
         }
     }
 
-    // C3: leaving writes config.json, on a new install too (no data folder yet); the next scene's GameLoop.Init
+    // Leaving writes config.json, on a new install too (no data folder yet); the next scene's GameLoop.Init
     // reads it back.
     [Fact]
     public void C3_ConfigIsSavedOnLeavingAndReadAtTheNextStart()

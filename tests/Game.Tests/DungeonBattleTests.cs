@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public class DungeonBattleTests
 {
-    // D15: a まほうつかい three cells away shoots まほうだん; the bullet flies cell by cell, hits the player and is gone.
+    // A まほうつかい three cells away shoots まほうだん; the bullet flies cell by cell, hits the player and is gone.
     [Fact]
     public void AMagesBulletFliesAndHits()
     {
@@ -38,7 +38,7 @@ public class DungeonBattleTests
         }
     }
 
-    // D16: the power-up (Action-timed) ticks down at each turn's end and ends with its icon; its BasePowerUp passive
+    // The power-up (Action-timed) ticks down at each turn's end and ends with its icon; its BasePowerUp passive
     // hits 2 harder than the same bump without it.
     [Fact]
     public void APowerUpTicksDownAndItsPassiveAddsDamage()
@@ -66,7 +66,7 @@ public class DungeonBattleTests
         }
     }
 
-    // D17: killing a 1-HP スライム and a 1-HP まほうつかい pays their coins, raises MaxHP and ATK as their ExpTypes say,
+    // Killing a 1-HP スライム and a 1-HP まほうつかい pays their coins, raises MaxHP and ATK as their ExpTypes say,
     // logs it, and the まほうつかい's 100% drop lies on its cell.
     [Fact]
     public void KillsPayCoinsGrowthAndADrop()
@@ -103,7 +103,7 @@ public class DungeonBattleTests
         }
     }
 
-    // D17, E1: an enemy killed in a run is kept as met; after giving up and the result, the encyclopedia's enemy tab
+    // An enemy killed in a run is kept as met; after giving up and the result, the encyclopedia's enemy tab
     // lists it by name and one never met as "？？？".
     [Fact]
     public void AKilledEnemyIsListedInTheEncyclopedia()
@@ -129,7 +129,7 @@ public class DungeonBattleTests
         }
     }
 
-    // D18: dying offers the continue, asked with はい/いいえ; "はい" brings a support character with an item, then floor 01
+    // Dying offers the continue, asked with はい/いいえ; "はい" brings a support character with an item, then floor 01
     // again with full HP and half the coins. A second death offers nothing and ends the run on the result screen.
     [Fact]
     public void ContinuingOnceBringsHelpAndTheSameFloor()
@@ -156,7 +156,7 @@ public class DungeonBattleTests
         }
     }
 
-    // D18: the continue counts down from 5 s; at 0 the selected "いいえ" is the answer and the run ends.
+    // The continue counts down from 5 s; at 0 the selected "いいえ" is the answer and the run ends.
     [Fact]
     public void DecliningTheContinueEndsTheRun()
     {

@@ -18,7 +18,7 @@ public class DungeonEventTests
         return box;
     }
 
-    // D9: "はい" at a box opens it and takes its item; with full slots the box closes again and the turn passes.
+    // "はい" at a box opens it and takes its item; with full slots the box closes again and the turn passes.
     [Fact]
     public void ABoxGivesItsItemUnlessTheSlotsAreFull()
     {
@@ -51,7 +51,7 @@ public class DungeonEventTests
         }
     }
 
-    // D10: praying at the goddess pays its price in coins, blesses the player and the statue goes.
+    // Praying at the goddess pays its price in coins, blesses the player and the statue goes.
     [Fact]
     public void PrayingAtAStatuePaysAndBlesses()
     {
@@ -71,7 +71,7 @@ public class DungeonEventTests
         }
     }
 
-    // D13: the warp trap moves the player elsewhere; a hidden spike trap hurts him. Each trap goes once fired.
+    // The warp trap moves the player elsewhere; a hidden spike trap hurts him. Each trap goes once fired.
     [Fact]
     public void TrapsFireTheirSkills()
     {
@@ -99,7 +99,7 @@ public class DungeonEventTests
         }
     }
 
-    // D24: an item found for the first time is saved as discovered, and the encyclopedia then lists it by name
+    // An item found for the first time is saved as discovered, and the encyclopedia then lists it by name
     // (even with no weapon found yet).
     [Fact]
     public void ANewItemIsRecordedForTheEncyclopedia()

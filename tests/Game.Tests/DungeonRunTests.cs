@@ -8,7 +8,7 @@ using Xunit;
 /// </summary>
 public class DungeonRunTests
 {
-    // D19: the job box carried down two floors pays 6+7+8 gold on the result; banked, but not scored.
+    // The job box carried down two floors pays 6+7+8 gold on the result; banked, but not scored.
     [Fact]
     public void TheJobBoxPaysOutOnTheResult()
     {
@@ -31,7 +31,7 @@ public class DungeonRunTests
         }
     }
 
-    // D20: floor 10 holds its boss; the stairs of floor 50 end the run when the halo isn't held.
+    // Floor 10 holds its boss; the stairs of floor 50 end the run when the halo isn't held.
     [Fact]
     public void BossFloorsAndFloorFiftyWithoutTheHalo()
     {
@@ -49,7 +49,7 @@ public class DungeonRunTests
         }
     }
 
-    // D20: with the halo, floor 51 plays its event (the halo is taken) and, resumed, not again; killing
+    // With the halo, floor 51 plays its event (the halo is taken) and, resumed, not again; killing
     // じゃしんちゃん clears the game: the clear screen, then the result.
     [Fact]
     public void TheLastFloorEventOnceThenTheLastBossClears()
@@ -87,7 +87,7 @@ public class DungeonRunTests
         }
     }
 
-    // D25: floor 20's stairs lead to floor 21, but with the trial flag set they end the run with the trial text.
+    // Floor 20's stairs lead to floor 21, but with the trial flag set they end the run with the trial text.
     [Fact]
     public void TheTrialEndsAfterFloorTwenty()
     {

@@ -12,7 +12,7 @@ using Xunit;
 /// </summary>
 public class DungeonTests
 {
-    // S1: the menu's first button starts a new run: the opening roll waits for Submit, then floor 01 is played.
+    // The menu's first button starts a new run: the opening roll waits for Submit, then floor 01 is played.
     [Fact]
     public void ANewRunOpensWithTheRollThenFloorOne()
     {
@@ -33,7 +33,7 @@ public class DungeonTests
         }
     }
 
-    // D1: a new run hands over the items bought in the shop and deletes the shop's stock record.
+    // A new run hands over the items bought in the shop and deletes the shop's stock record.
     [Fact]
     public void ANewRunGrantsTheBoughtItems()
     {
@@ -46,7 +46,7 @@ public class DungeonTests
         }
     }
 
-    // D3: a move goes one cell; a move into a wall only turns the player, and no turn passes.
+    // A move goes one cell; a move into a wall only turns the player, and no turn passes.
     [Fact]
     public void AMoveChangesTheCellButAWallStopsIt()
     {
@@ -81,7 +81,7 @@ public class DungeonTests
         }
     }
 
-    // D4: moving into an adjacent enemy attacks it.
+    // Moving into an adjacent enemy attacks it.
     [Fact]
     public void BumpingAnEnemyHitsIt()
     {
@@ -97,7 +97,7 @@ public class DungeonTests
         }
     }
 
-    // D5: holding the wait key shows the wait frame and passes a turn in place; releasing it hides the frame.
+    // Holding the wait key shows the wait frame and passes a turn in place; releasing it hides the frame.
     [Fact]
     public void HoldingWaitPassesATurn()
     {
@@ -119,7 +119,7 @@ public class DungeonTests
         }
     }
 
-    // D6: the item key focuses the first held item, then cycles through the held ones; no turn passes.
+    // The item key focuses the first held item, then cycles through the held ones; no turn passes.
     [Fact]
     public void TheItemKeySelectsAndCyclesTheSlots()
     {
@@ -139,7 +139,7 @@ public class DungeonTests
         }
     }
 
-    // D7: a potion is used from its slot (HP up, slot emptied); a Special item can't be thrown away.
+    // A potion is used from its slot (HP up, slot emptied); a Special item can't be thrown away.
     [Fact]
     public void APotionIsUsedButASpecialItemStays()
     {
@@ -166,7 +166,7 @@ public class DungeonTests
         }
     }
 
-    // D8: stepping onto an item picks it up.
+    // Stepping onto an item picks it up.
     [Fact]
     public void SteppingOntoAnItemPicksItUp()
     {
@@ -182,7 +182,7 @@ public class DungeonTests
         }
     }
 
-    // D11, D12: the switch reveals the stairs; "いいえ" stays, going down them ("はい") builds floor 02.
+    // The switch reveals the stairs; "いいえ" stays, going down them ("はい") builds floor 02.
     [Fact]
     public void TheSwitchRevealsTheStairsToFloorTwo()
     {
@@ -211,7 +211,7 @@ public class DungeonTests
         }
     }
 
-    // D14: after the player's turn, an enemy beside him attacks.
+    // After the player's turn, an enemy beside him attacks.
     [Fact]
     public void EnemiesActAfterThePlayersTurn()
     {
@@ -225,7 +225,7 @@ public class DungeonTests
         }
     }
 
-    // D21: giving up ends the run on the result screen.
+    // Giving up ends the run on the result screen.
     [Fact]
     public void GivingUpShowsTheResult()
     {
@@ -239,7 +239,7 @@ public class DungeonTests
         }
     }
 
-    // D22: Submit on the result banks the held coins, raises the best score and ends at the title.
+    // Submit on the result banks the held coins, raises the best score and ends at the title.
     [Fact]
     public void TheResultBanksCoinsAndBestScore()
     {
@@ -265,7 +265,7 @@ public class DungeonTests
         }
     }
 
-    // D23, D2: quitting mid-run saves the run; the menu then offers つづきから, which rebuilds the same floor
+    // Quitting mid-run saves the run; the menu then offers つづきから, which rebuilds the same floor
     // with the player where he was.
     [Fact]
     public void AQuitRunIsContinuedWhereItWas()

@@ -37,7 +37,7 @@ public class EncyclopediaTests
             .Select(o => o.GetComponent<TMP_Text>().text).ToList();
     }
 
-    // E1: the item tab lists a discovered item by name; an undiscovered one keeps the "？？？" look.
+    // The item tab lists a discovered item by name; an undiscovered one keeps the "？？？" look.
     [Fact]
     public void E1_ADiscoveredItemIsListedByNameAndAnUndiscoveredOneIsNot()
     {
@@ -63,7 +63,7 @@ public class EncyclopediaTests
         }
     }
 
-    // E2: Cancel in the list returns to its tab; Cancel on a tab leaves for the Select panel.
+    // Cancel in the list returns to its tab; Cancel on a tab leaves for the Select panel.
     [Fact]
     public void E2_LeavingReturnsToTheSelectPanel()
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 public class SandboxTests
 {
-    // X1: the sandbox actor starts on (3,-3) and moves one cell per key press; the camera follows it.
+    // The sandbox actor starts on (3,-3) and moves one cell per key press; the camera follows it.
     [Fact]
     public void TheActorMovesOneCellPerKeyPress()
     {

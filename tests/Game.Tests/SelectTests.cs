@@ -7,7 +7,7 @@ public class SelectTests
 {
     const string Menu = "Canvas/GameSelect(Clone)/";
 
-    // S2: with a suspended run, "はじめから" on the second button deletes it and the buttons are relabelled.
+    // With a suspended run, "はじめから" on the second button deletes it and the buttons are relabelled.
     [Fact]
     public void NewGameDiscardsTheSuspendedRun()
     {
@@ -31,7 +31,7 @@ public class SelectTests
         }
     }
 
-    // S3: the second, third and fourth buttons open the Shop, Encyclopedia and Config panels.
+    // The second, third and fourth buttons open the Shop, Encyclopedia and Config panels.
     [Fact]
     public void EachButtonOpensItsPanel()
     {
@@ -51,7 +51,7 @@ public class SelectTests
         }
     }
 
-    // S4: Cancel goes back to the title.
+    // Cancel goes back to the title.
     [Fact]
     public void CancelGoesBackToTheTitle()
     {
@@ -68,7 +68,7 @@ public class SelectTests
         }
     }
 
-    // S5: the selected button's help text is shown in the message panel.
+    // The selected button's help text is shown in the message panel.
     [Fact]
     public void TheSelectedButtonsHelpIsShown()
     {

@@ -21,7 +21,7 @@ public class ShopTests
         return items;
     }
 
-    // SH1: the saved coins (at most 999) and the three default offers, which the first visit saves.
+    // The saved coins (at most 999) and the three default offers, which the first visit saves.
     [Fact]
     public void TheCoinsAndThreeOffersAreShown()
     {
@@ -39,7 +39,7 @@ public class ShopTests
         }
     }
 
-    // SH2: a purchase lowers the coins and saves them with the sold slot; with too few coins the alert shows and nothing changes.
+    // A purchase lowers the coins and saves them with the sold slot; with too few coins the alert shows and nothing changes.
     [Fact]
     public void ABuyIsSavedAndOneWithTooFewCoinsIsRefused()
     {
@@ -105,7 +105,7 @@ public class ShopTests
         }
     }
 
-    // SH3: Cancel leaves the shop for the menu.
+    // Cancel leaves the shop for the menu.
     [Fact]
     public void CancelLeavesTheShop()
     {

@@ -3,7 +3,7 @@ using Xunit;
 
 public class TitleTests
 {
-    // T1: the saved best score is shown with four digits.
+    // The saved best score is shown with four digits.
     [Fact]
     public void TheBestScoreIsShownWithFourDigits()
     {
@@ -18,7 +18,7 @@ public class TitleTests
         }
     }
 
-    // T2: Submit leaves the title for the menu.
+    // Submit leaves the title for the menu.
     [Fact]
     public void SubmitGoesToTheMenu()
     {
