@@ -19,7 +19,7 @@ public class ConfigTests
 
     // The OFF toggles mute BGM (and ME) and SE; ON unmutes.
     [Fact]
-    public void C1_TheSoundTogglesMuteAndUnmute()
+    public void TheSoundTogglesMuteAndUnmute()
     {
         UnityPlayer.Reset();
         using (new TempDataPath())
@@ -38,7 +38,7 @@ public class ConfigTests
 
     // A new key is bound and shown on its button; a key another Player action uses is refused.
     [Fact]
-    public void C2_AKeyIsReboundAndAUsedOneRefused()
+    public void AKeyIsReboundAndAUsedOneRefused()
     {
         UnityPlayer.Reset();
         using (new TempDataPath())
@@ -97,7 +97,7 @@ public class ConfigTests
     // Leaving writes config.json, on a new install too (no data folder yet); the next scene's GameLoop.Init
     // reads it back.
     [Fact]
-    public void C3_ConfigIsSavedOnLeavingAndReadAtTheNextStart()
+    public void ConfigIsSavedOnLeavingAndReadAtTheNextStart()
     {
         UnityPlayer.Reset();
         using (var temp = new TempDataPath())

@@ -39,7 +39,7 @@ public class EncyclopediaTests
 
     // The item tab lists a discovered item by name; an undiscovered one keeps the "？？？" look.
     [Fact]
-    public void E1_ADiscoveredItemIsListedByNameAndAnUndiscoveredOneIsNot()
+    public void ADiscoveredItemIsListedByNameAndAnUndiscoveredOneIsNot()
     {
         UnityPlayer.Reset();
         using (new TempDataPath())
@@ -65,7 +65,7 @@ public class EncyclopediaTests
 
     // Cancel in the list returns to its tab; Cancel on a tab leaves for the Select panel.
     [Fact]
-    public void E2_LeavingReturnsToTheSelectPanel()
+    public void LeavingReturnsToTheSelectPanel()
     {
         UnityPlayer.Reset();
         using (new TempDataPath())
