@@ -118,7 +118,7 @@ public class GameObjectManager : MonoBehaviour
                 // above zero. Zero, negative or no unit falls through to the plain draw.
                 if (player.Unit)
                 {
-                    int luck = ((PlayCharacter)player.Unit).LucK;
+                    int luck = player.Unit.LucK;
                     if (luck > 0)
                     {
                         itemParam = _itemTable.RafflePopItem(_itemTable, _itemCategoryRate, luck);
